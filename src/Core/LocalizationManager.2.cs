@@ -1,0 +1,140 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using MacroDeck.Windows.Services;
+
+namespace MacroDeck.Windows.Core
+{
+    public static partial class LocalizationManager
+    {
+        /// <summary>
+        /// Only ever "en", "pt", "es", "de" or "fr"; SetLanguage maps anything else to "en".
+        /// </summary>
+        private static string _currentLanguage = "en";
+
+        private static readonly LocalizationDictionary _en;
+        private static readonly LocalizationDictionary _pt;
+        private static readonly LocalizationDictionary _es;
+        private static readonly LocalizationDictionary _de;
+        private static readonly LocalizationDictionary _fr;
+
+        // Missing-key telemetry must not turn into per-frame I/O.
+        private static readonly HashSet<string> _loggedMissingKeys = new HashSet<string>();
+
+        /// <summary>
+        /// Checks both directions: keys a translation has that English lacks, which would have no
+        /// fallback, and English keys a translation lacks, which fall back.
+        /// </summary>
+        private static void ValidateKeys()
+        {
+            var missing = new List<string>();
+            foreach (var pair in new[] { ("pt", _pt), ("es", _es), ("de", _de), ("fr", _fr) })
+            {
+                foreach (var key in pair.Item2.Keys)
+                {
+                    if (!_en.ContainsKey(key))
+                    {
+                        missing.Add(pair.Item1 + ":" + key);
+                    }
+                }
+            }
+
+            if (missing.Count > 0)
+            {
+                AppLogger.Log("LocalizationManager", "Keys missing from the English fallback dictionary: " + string.Join(", ", missing), "WARN");
+            }
+
+            foreach (var pair in new[] { ("pt", _pt), ("es", _es), ("de", _de), ("fr", _fr) })
+            {
+                int translated = 0;
+                foreach (var key in _en.Keys)
+                {
+                    if (pair.Item2.ContainsKey(key)) translated++;
+                }
+                // Counts only English keys, so extra keys in a translation never make this
+                // negative.
+                int untranslated = _en.Count - translated;
+                if (untranslated > 0)
+                {
+                    AppLogger.Log("LocalizationManager", $"Dictionary '{pair.Item1}' is missing {untranslated} of {_en.Count} keys; those will fall back to English.", "WARN");
+                }
+            }
+        }
+
+        /// <summary>
+        /// The key alone is the dedupe id, so a key that first logged as a missing translation
+        /// won't log again after a language switch.
+        /// </summary>
+        private static void LogMissingKeyOnce(string key, string message)
+        {
+            lock (_loggedMissingKeys)
+            {
+                // The lock covers only the set; logging happens outside so other callers never
+                // wait on I/O.
+                if (!_loggedMissingKeys.Add(key)) return;
+            }
+            AppLogger.Log("Localization", message, "INFO");
+        }
+
+        public static void SetLanguage(string languageSetting)
+        {
+            // Null, blank and "system" all follow the OS UI culture, e.g. a French Windows yields
+            // "fr".
+            var lang = languageSetting ?? "system";
+            if (string.IsNullOrWhiteSpace(lang) || string.Equals(lang, "system", StringComparison.OrdinalIgnoreCase))
+            {
+                lang = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.ToLowerInvariant();
+            }
+            else
+            {
+                lang = lang.ToLowerInvariant();
+            }
+
+            switch (lang)
+            {
+                case "pt": _currentLanguage = "pt"; break;
+                case "es": _currentLanguage = "es"; break;
+                case "de": _currentLanguage = "de"; break;
+                case "fr": _currentLanguage = "fr"; break;
+                // Unsupported codes such as "it" end up as English rather than failing.
+                default: _currentLanguage = "en"; break;
+            }
+        }
+
+        public static string GetCurrentLanguage()
+        {
+            return _currentLanguage;
+        }
+
+        public static string GetString(string key)
+        {
+            LocalizationDictionary? current = _currentLanguage switch
+            {
+                "pt" => _pt,
+                "es" => _es,
+                "de" => _de,
+                "fr" => _fr,
+                _ => _en
+            };
+
+            // Lookup is exact on the key; no case folding happens here.
+            if (current.TryGetValue(key, out var translation)) return translation;
+            
+            // Fallback to EN
+            if (_en.TryGetValue(key, out var enTranslation))
+            {
+                LogMissingKeyOnce(key, $"Missing '{_currentLanguage}' translation for key: {key}. Falling back to EN.");
+                return enTranslation;
+            }
+
+            LogMissingKeyOnce(key, $"Missing localization key entirely: {key}");
+
+            // Last resort derives a label from the key, e.g. "Settings_AutoStart" gives "Auto
+            // Start"; a key without an underscore is used whole.
+            var parts = key.Split('_');
+            var lastPart = parts.Length > 1 ? parts[^1] : key;
+            return Regex.Replace(lastPart, "([A-Z])", " $1").Trim();
+        }
+    }
+}
