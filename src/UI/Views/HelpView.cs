@@ -164,7 +164,7 @@ namespace MacroDeck.Windows.UI.Views
                 string ip = _tcp.GetLocalIPAddress(true);
                 var cfg = _repo.LoadConfig();
                 int port = cfg.ServerPort;
-                string token = _tcp.Security.GeneratePairingToken(ip, port);
+                var token = _tcp.Security.GeneratePairingToken(ip, port);
                 // The dialog is modal and disposed as soon as it closes.
                 using (var dlg = new Forms.PairingForm(token, _tcp.Security, ip, port)) dlg.ShowDialog();
             };

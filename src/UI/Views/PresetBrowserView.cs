@@ -313,7 +313,7 @@ public class PresetBrowserView : UserControl
     {
         // Profile and page template items need a page generator; without one the request does
         // nothing.
-        if (item.ItemType == LibraryItemType.Profile && item.GeneratePages != null)
+        if (item.ItemType == LibraryItemType.Preset && item.GeneratePages != null)
         {
             ApplyAsNewProfile(item);
         }
