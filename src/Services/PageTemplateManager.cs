@@ -160,7 +160,7 @@ public static partial class PageTemplateManager
                 CreateBtn(LocalizationManager.GetString("Btn_93"), "KEYBOARD_MACRO", "keys", "^y", 1, 2, "#1976D2", "fluent:ArrowRedo"),
                 CreateBtn(LocalizationManager.GetString("Btn_94"), "KEYBOARD_MACRO", "keys", "^s", 2, 1, "#388E3C", "fluent:Save"),
                 CreateBtn(LocalizationManager.GetString("Btn_96"), "KEYBOARD_MACRO", "keys", "^+s", 2, 2, "#388E3C", "fluent:SaveCopy"),
-                CreateBtn(LocalizationManager.GetString("Btn_97"), "KEYBOARD_MACRO", "keys", "^p", 2, 3, "#546E7A", "fluent:Print"),
+                CreateBtn(LocalizationManager.GetString("Btn_97"), "KEYBOARD_MACRO", "keys", "^p", 2, 0, "#546E7A", "fluent:Print"),
             }
         };
     }
