@@ -18,6 +18,16 @@ public sealed class AppHost : IDisposable
     public TcpServerManager Tcp => TestEnv.Field<TcpServerManager>(Tray, "_tcp");
     public LayoutDeployer Deployer => TestEnv.Field<LayoutDeployer>(Tray, "_deployer");
     public DeploymentLogger Logger => TestEnv.Field<DeploymentLogger>(Tray, "_logger");
+    public MacroDeck.Windows.UI.Forms.MainDashboardForm Dashboard => TestEnv.Field<MacroDeck.Windows.UI.Forms.MainDashboardForm>(Tray, "_dashboard");
+
+    /// <summary>
+    /// Clicks a sidebar button of the dashboard and returns the view it shows.
+    /// </summary>
+    public T Show<T>(string navButton) where T : System.Windows.Forms.Control
+    {
+        Ui.Run(() => Ui.Click(TestEnv.Field<System.Windows.Forms.Control>(Dashboard, navButton)));
+        return (T)TestEnv.Field<System.Windows.Forms.Control>(Dashboard, "_activeView");
+    }
 
     public AppHost(bool startMinimized = true, Action<ProfileRepository, ProfileConfig>? setup = null)
     {

@@ -38,15 +38,29 @@ public static class Ui
         Context = context!;
     }
 
+    /// <summary>
+    /// Runs the work on the UI thread; a dialog left unanswered for 20 seconds is cancelled and
+    /// the test fails.
+    /// </summary>
     public static T Run<T>(Func<T> work)
     {
         T result = default!;
         Exception? error = null;
-        Context.Send(_ =>
+        using var done = new ManualResetEventSlim();
+        Context.Post(_ =>
         {
             try { result = work(); }
             catch (Exception ex) { error = ex; }
+            finally { done.Set(); }
         }, null);
+        if (!done.Wait(20000))
+        {
+            ClearAnswers();
+            Answer(DialogResult.Cancel);
+            Answer(DialogResult.Cancel);
+            done.Wait(5000);
+            throw new TimeoutException("The UI was left waiting, probably on an unexpected dialog.");
+        }
         if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
         return result;
     }
@@ -74,6 +88,55 @@ public static class Ui
     });
 
     public static bool AllAnswered => Answers.IsEmpty;
+
+    /// <summary>
+    /// Types the path into a file dialog and presses its Open or Save button.
+    /// </summary>
+    public static void AnswerFile(string path) => Answer(form =>
+    {
+        if (form.GetType().Name != "DialogForm") return false;
+        var name = form.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox));
+        name.Text = path;
+        Click(form.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open"));
+        return true;
+    });
+
+    /// <summary>
+    /// Types the text into an input box and presses OK.
+    /// </summary>
+    public static void AnswerText(string text) => Answer(form =>
+    {
+        Find<TextBox>(form).Text = text;
+        Click(FindButton(form, "OK"));
+        return true;
+    });
+
+    public static void Click(Control control) =>
+        typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!.Invoke(control, new object[] { EventArgs.Empty });
+
+    public static T Find<T>(Control root, Func<T, bool>? match = null) where T : Control =>
+        FindAll(root, match).FirstOrDefault() ?? throw new InvalidOperationException($"No {typeof(T).Name} found in {root.GetType().Name}.");
+
+    public static System.Collections.Generic.IEnumerable<T> FindAll<T>(Control root, Func<T, bool>? match = null) where T : Control
+    {
+        foreach (Control child in root.Controls)
+        {
+            if (child is T hit && (match == null || match(hit))) yield return hit;
+            foreach (var deeper in FindAll(child, match)) yield return deeper;
+        }
+    }
+
+    public static Button FindButton(Control root, string text) => Find<Button>(root, b => b.Text == text);
+
+    /// <summary>
+    /// The context menu that is open now.
+    /// </summary>
+    public static ContextMenuStrip OpenMenu()
+    {
+        var strips = (System.Collections.Generic.List<WeakReference>)typeof(ToolStripManager)
+            .GetField("toolstrips", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)!.GetValue(null)!;
+        lock (strips) return strips.Select(w => w.Target).OfType<ContextMenuStrip>().Last(m => m.Visible);
+    }
 
     private static void AnswerOpenDialog()
     {
