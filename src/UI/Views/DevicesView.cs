@@ -163,7 +163,9 @@ namespace MacroDeck.Windows.UI.Views
                             if (p.WaitForExit(5000))
                             {
                                 await outTask.ConfigureAwait(false); await errorTask.ConfigureAwait(false);
-                                BeginInvoke(new Action(() => Log(string.Format(LocalizationManager.GetString("Dev_AdbPortTrigger"), p.ExitCode))));
+                                // Read now: the process is disposed before the posted log line runs.
+                                int exitCode = p.ExitCode;
+                                BeginInvoke(new Action(() => Log(string.Format(LocalizationManager.GetString("Dev_AdbPortTrigger"), exitCode))));
                             }
                             else 
                             { 
