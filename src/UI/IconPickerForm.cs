@@ -58,6 +58,7 @@ namespace MacroDeck.Windows.UI
 
             Controls.Add(_tabs);
             Controls.Add(buttons);
+            AcceptButton = btnOk;
             CancelButton = btnCancel;
         }
 

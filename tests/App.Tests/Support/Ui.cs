@@ -145,6 +145,18 @@ public static class Ui
         if (handler(dialog)) Answers.TryDequeue(out _);
     }
 
+    /// <summary>
+    /// Answers the next message box, handing its text to the test.
+    /// </summary>
+    public static void AnswerMessage(Action<string> seen, DialogResult result = DialogResult.OK) => Answer(form =>
+    {
+        var text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)?.GetValue(form) as string;
+        if (text == null) return false;
+        seen(text);
+        form.DialogResult = result;
+        return true;
+    });
+
     public static void ClearAnswers()
     {
         while (Answers.TryDequeue(out _)) { }
