@@ -190,7 +190,7 @@ namespace MacroDeck.Windows.Core
             {
                 Client = client,
                 Reader = new StreamReader(stream, new UTF8Encoding(false)),
-                Writer = new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" },
+                Writer = new StreamWriter(stream, new UTF8Encoding(false)) { NewLine = "\n" },
                 RemoteEndpoint = remote.ToString(),
                 ConnectionMode = address.Equals(IPAddress.Loopback) ? "USB" : "WIFI"
             };
@@ -394,6 +394,7 @@ namespace MacroDeck.Windows.Core
             try
             {
                 await session.Writer.WriteLineAsync(line).ConfigureAwait(false);
+                await session.Writer.FlushAsync().ConfigureAwait(false);
             }
             finally
             {

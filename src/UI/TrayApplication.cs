@@ -82,12 +82,14 @@ namespace MacroDeck.Windows.UI
                 }
             };
 
-            // Each connecting client triggers a fresh deploy of the active profile. Failures are
-            // logged by exception type only and never reach the listener.
+            // Each connecting client triggers a fresh deploy of the active profile while auto
+            // deploy is on. Failures are logged by exception type only and never reach the
+            // listener.
             _tcp.OnClientConnected += async () =>
             {
                 try
                 {
+                    if (!_repo.LoadConfig().AutoDeployOnConnection) return;
                     await _deployer.DeployActiveProfileAsync();
                 }
                 catch (Exception ex)

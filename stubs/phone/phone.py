@@ -67,6 +67,7 @@ class Phone:
         self.sock = socket.create_connection((host, port), timeout=5, source_address=(bind, 0) if bind else None)
         self.sock.settimeout(0.2)
         self.buffer = b""
+        self.handshaked = False
         self.write({"commandType": "HANDSHAKE", "deviceId": self.args.id,
                     "payload": {"deviceId": self.args.id, "deviceName": self.args.name}})
 
@@ -169,7 +170,7 @@ class Phone:
                 self.connect(target["host"], int(target["port"]), WIFI_SOURCE if target["mode"] == "WIFI" else None)
                 say("RECONNECTED", target["mode"])
         elif kind == "HANDSHAKE":
-            pass
+            self.handshaked = True
         elif what is not None:
             payload = self.payload_of(env) if env.get("securePayload") is not None else env.get("payload")
             say("REPLY", what, env.get("status"), json.dumps(payload))
@@ -184,7 +185,7 @@ class Phone:
             if env is not None:
                 self.handle(env)
                 last_event = time.time()
-            elif not self.actions and not self.pending and time.time() - last_event > self.args.linger:
+            elif self.handshaked and not self.actions and not self.pending and time.time() - last_event > self.args.linger:
                 break
         self.sock.close()
         return 0 if not self.actions and not self.pending else 1

@@ -54,6 +54,15 @@ public class PhoneLinkTests
         var logs = host.Logger.GetLogs();
         Assert.Contains(logs, r => r.DeviceId == "phone-a" && r.Success && r.ConnectionType == "USB");
         Assert.Contains(logs, r => r.DeviceId == "phone-b" && r.ProfileId == "assigned" && r.ConnectionType == "WIFI");
+
+        var config = host.Repo.LoadConfig();
+        config.AutoDeployOnConnection = false;
+        host.Repo.SaveConfig(config);
+        using (var phone = host.Phone("--id", "phone-c", "--ping"))
+        {
+            Assert.Equal(0, phone.WaitExit());
+            Assert.DoesNotContain(phone.Lines, l => l.StartsWith("LAYOUT"));
+        }
     }
 
     [Fact]

@@ -17,10 +17,16 @@ namespace App.Tests;
 public class UiShellTests
 {
     [Fact]
-    public void TheProgramStartsWithItsTrayMenuDashboardAndServer()
+    public void TheProgramStartsWithItsTrayMenuDashboardServerAndUsbWatcher()
     {
+        Environment.SetEnvironmentVariable("ADB_STUB_DEVICES", "SER-9");
         using (var host = new AppHost(startMinimized: false))
         {
+            var notice = TestEnv.Field<NotifyIcon>(host.Tray, "_trayIcon");
+            TestEnv.WaitFor(() => TestEnv.StubLog().Contains($"adb -s SER-9 reverse tcp:{host.Port} tcp:{host.Port}"), "the USB watcher's port reverse");
+            TestEnv.WaitFor(() => Ui.Run(() => notice.BalloonTipText) == "Device Reconnected", "the tray notice");
+            Environment.SetEnvironmentVariable("ADB_STUB_DEVICES", null);
+
             var tray = TestEnv.Field<NotifyIcon>(host.Tray, "_trayIcon");
             Assert.Equal(2, tray.ContextMenuStrip.Items.Count);
             Assert.True(Ui.Run(() => host.Dashboard.Visible));
