@@ -26,10 +26,12 @@ public static class TestEnv
     }
 
     /// <summary>
-    /// Points the app's data folder (ApplicationData) and the stand-ins' log at a new folder.
+    /// Points the app's data folder (ApplicationData) and the stand-ins' log at a new folder;
+    /// fails unless the stand-ins come first on PATH, so no test reaches a real program.
     /// </summary>
     public static string FreshData()
     {
+        Assert.True(Environment.GetEnvironmentVariable("PATH")!.StartsWith(Path.Combine(Root, "stubs", "bin")), "run the tests through tests/run: the stand-ins must be first on PATH");
         var dir = Path.Combine(Path.GetTempPath(), "apptest-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
@@ -40,11 +42,10 @@ public static class TestEnv
     public static string DataDir => Path.Combine(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME")!, "MacroDeck");
 
     /// <summary>
-    /// What the stand-ins recorded since FreshData; fails unless they are the ones on PATH.
+    /// What the stand-ins recorded since FreshData.
     /// </summary>
     public static string StubLog()
     {
-        Assert.True(Environment.GetEnvironmentVariable("PATH")!.StartsWith(Path.Combine(Root, "stubs", "bin")), "run the tests through tests/run: the stand-ins must be first on PATH");
         var path = Environment.GetEnvironmentVariable("STUB_LOG")!;
         return File.Exists(path) ? File.ReadAllText(path) : "";
     }
