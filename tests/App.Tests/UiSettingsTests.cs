@@ -68,7 +68,7 @@ public class UiSettingsTests
     public void TheDataDirectoryChosenInTheRegistryIsUsedWhenItIsSafe()
     {
         TestEnv.FreshData();
-        var custom = Path.Combine(AppContext.BaseDirectory, "data-" + Guid.NewGuid().ToString("N"));
+        var custom = Path.Combine("/var/tmp", "appdata-" + Guid.NewGuid().ToString("N")); // outside the temp folder, which the repository refuses
         Directory.CreateDirectory(custom);
         try
         {
