@@ -172,8 +172,7 @@ class Phone:
         elif kind == "HANDSHAKE":
             self.handshaked = True
         elif what is not None:
-            payload = self.payload_of(env) if env.get("securePayload") is not None else env.get("payload")
-            say("REPLY", what, env.get("status"), json.dumps(payload))
+            say("REPLY", what, env.get("status"), json.dumps(self.payload_of(env)))
 
     def run(self):
         self.connect(self.args.host, self.args.port, self.args.bind)

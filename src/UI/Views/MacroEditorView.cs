@@ -139,7 +139,10 @@ public class MacroEditorView : UserControl
         foreach (var step in _steps) _lstSteps.Items.Add($"{ShortcutFormatter.ToReadable(step.Keystrokes)}  ({step.DelayMs} ms)");
     }
 
-    private string MacroKeys => string.Concat(_steps.Select(s => s.Keystrokes));
+    /// <summary>
+    /// The KEYBOARD_MACRO payload: the steps' keystrokes in order.
+    /// </summary>
+    private Dictionary<string, string> MacroPayload => new() { ["keys"] = string.Concat(_steps.Select(s => s.Keystrokes)) };
 
     private bool ValidateMacro()
     {
@@ -192,7 +195,7 @@ public class MacroEditorView : UserControl
                     Label = _txtName.Text.Trim(),
                     Row = row,
                     Col = col,
-                    Action = new ActionItem { CommandType = "KEYBOARD_MACRO", Payload = new Dictionary<string, string> { ["keys"] = MacroKeys } }
+                    Action = new ActionItem { CommandType = "KEYBOARD_MACRO", Payload = MacroPayload }
                 });
                 _repo.SaveProfile(profile);
                 AppLogger.Log(nameof(MacroEditorView), $"Macro '{_txtName.Text.Trim()}' added to {profile.Name} at {row},{col}.", "INFO");
@@ -209,7 +212,7 @@ public class MacroEditorView : UserControl
         var model = new MacroExportModel
         {
             Name = _txtName.Text.Trim(),
-            Payload = new Dictionary<string, string> { ["keys"] = MacroKeys }
+            Payload = MacroPayload
         };
         File.WriteAllText(path, JsonSerializer.Serialize(model, new JsonSerializerOptions { WriteIndented = true }));
         AppLogger.Log(nameof(MacroEditorView), $"Macro '{model.Name}' exported to {path}.", "INFO");
