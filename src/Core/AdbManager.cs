@@ -119,7 +119,7 @@ namespace MacroDeck.Windows.Core
         /// Blocks the calling thread until adb finishes, which can take up to about nine seconds
         /// across the three commands.
         /// </summary>
-        public void SetupPortForwarding(string serial, int port = 8080) => SetupPortForwardingAsync(serial, port).GetAwaiter().GetResult();
+        public void SetupPortForwarding(string serial, int port = 8080) => Task.Run(() => SetupPortForwardingAsync(serial, port)).GetAwaiter().GetResult();
 
         /// <summary>
         /// Returns the list of serial numbers for all currently authorised Android devices.
@@ -163,7 +163,7 @@ namespace MacroDeck.Windows.Core
             }
         }
 
-        public List<string> GetConnectedDevices() => GetConnectedDevicesAsync().GetAwaiter().GetResult();
+        public List<string> GetConnectedDevices() => Task.Run(GetConnectedDevicesAsync).GetAwaiter().GetResult();
 
         /// <summary>
         /// Polls every few seconds (5 by default) for new ADB devices and sets up port forwarding whenever one appears.

@@ -1,4 +1,7 @@
 using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using App.Tests.Support;
 using MacroDeck.Windows.Core;
 using Xunit;
@@ -20,6 +23,20 @@ public class AdbManagerTests
 
             adb.SetupPortForwarding("SER-1", 9001);
             Assert.Contains("adb -s SER-1 reverse tcp:9001 tcp:9001", TestEnv.StubLog());
+
+            // DevicesView calls both from the UI thread; callers on threads with a Windows Forms
+            // context, side by side, make adb often exit before its exit is awaited.
+            var callers = Enumerable.Range(0, 8).Select(_ => new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                for (int i = 0; i < 10; i++)
+                {
+                    adb.GetConnectedDevices();
+                    adb.SetupPortForwarding("SER-1", 9001);
+                }
+            }) { IsBackground = true }).ToList();
+            callers.ForEach(t => t.Start());
+            Assert.True(callers.All(t => t.Join(30000)), "adb's sync calls froze a UI thread");
         }
         finally
         {
