@@ -70,7 +70,7 @@ namespace MacroDeck.Windows.UI
                 MultiSelect = false,
                 View = View.LargeIcon,
                 LargeImageList = new ImageList { ImageSize = new Size(IconSize, IconSize), ColorDepth = ColorDepth.Depth32Bit }
-            };
+            }.SetThemeRole(ThemeRole.SurfaceHighlight);
             list.ItemActivate += (s, e) => Accept();
             return list;
         }

@@ -72,11 +72,15 @@ public class LayoutEditorTests
     {
         using var host = new AppHost(startMinimized: false);
         var editor = Editor(host);
+        Ui.Run(() => Ui.Click(Cell(editor, 0, 0)));
+        Press(editor, "_btnDeleteButton");
 
         Ui.Run(() => Ui.Click(Cell(editor, 3, 0)));
         Press(editor, "_btnAddButton");
         Ui.Run(() =>
         {
+            var added = ActivePage(editor).Buttons.Single(b => b.Row == 3 && b.Col == 0);
+            Assert.Equal((added.Label, 1), (TestEnv.Field<TextBox>(editor, "_txtBtnLabel").Text, TestEnv.Field<ComboBox>(editor, "_cmbActionType").SelectedIndex));
             TestEnv.Field<TextBox>(editor, "_txtBtnLabel").Text = "Notes";
             TestEnv.Field<TextBox>(editor, "_txtBtnColor").Text = "#123456";
             TestEnv.Field<ComboBox>(editor, "_cmbActionType").SelectedIndex = 1;

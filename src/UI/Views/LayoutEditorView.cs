@@ -1431,6 +1431,8 @@ namespace MacroDeck.Windows.UI.Views
                 _tempIconRef = null;
                 _selectedButton = null;
                 _selectedEmptySpace = null;
+                // Reset once nothing is selected, so the combo's handler writes into no button.
+                _cmbActionType.SelectedIndex = 0;
             }
             if (enable)
             {
