@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using System.Threading;
-using System.Windows.Forms;
 using App.Tests.Support;
 using MacroDeck.Windows.Core;
 using Xunit;
@@ -24,19 +22,18 @@ public class AdbManagerTests
             adb.SetupPortForwarding("SER-1", 9001);
             Assert.Contains("adb -s SER-1 reverse tcp:9001 tcp:9001", TestEnv.StubLog());
 
-            // DevicesView calls both from the UI thread; callers on threads with a Windows Forms
-            // context, side by side, make adb often exit before its exit is awaited.
-            var callers = Enumerable.Range(0, 8).Select(_ => new Thread(() =>
+            // DevicesView calls both on the UI thread. With watchers polling adb meanwhile, adb
+            // often exits before its exit is awaited.
+            using var watching = new CancellationTokenSource();
+            for (int i = 0; i < 6; i++) adb.WatchForDeviceAsync(() => { }, watching.Token, 9001, 0);
+            try
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                for (int i = 0; i < 10; i++)
-                {
-                    adb.GetConnectedDevices();
-                    adb.SetupPortForwarding("SER-1", 9001);
-                }
-            }) { IsBackground = true }).ToList();
-            callers.ForEach(t => t.Start());
-            Assert.True(callers.All(t => t.Join(30000)), "adb's sync calls froze a UI thread");
+                for (int i = 0; i < 20; i++) Ui.Run(() => { adb.GetConnectedDevices(); adb.SetupPortForwarding("SER-1", 9001); });
+            }
+            finally
+            {
+                watching.Cancel();
+            }
         }
         finally
         {
