@@ -65,7 +65,7 @@ namespace MacroDeck.Windows.Services
                         CreateBtn(LocalizationManager.GetString("Btn_255"), "KEYBOARD_MACRO", "keys", "o", 1,1, "#FF0000", "fluent:ChevronLeft"),
                         CreateBtn(LocalizationManager.GetString("Btn_256"), "KEYBOARD_MACRO", "keys", "+{DEL}", 1,2, "#FF0000", "fluent:Delete"),
                         CreateBtn(LocalizationManager.GetString("Btn_257"), "KEYBOARD_MACRO", "keys", "^m", 1,3, "#FF0000", "fluent:Desktop"),
-                        CreateBtn(LocalizationManager.GetString("Btn_258"), "KEYBOARD_MACRO", "keys", "{SPACE}", 2,0, "#FF0000", "fluent:Camera"),
+                        CreateBtn(LocalizationManager.GetString("Btn_258"), "KEYBOARD_MACRO", "keys", " ", 2,0, "#FF0000", "fluent:Camera"),
                         CreateBtn(LocalizationManager.GetString("Btn_259"), "KEYBOARD_MACRO", "keys", "=", 2,1, "#FF0000", "fluent:ZoomIn"),
                         CreateBtn(LocalizationManager.GetString("Btn_260"), "KEYBOARD_MACRO", "keys", "-", 2,2, "#FF0000", "fluent:ZoomOut"),
                         CreateBtn(LocalizationManager.GetString("Btn_261"), "KEYBOARD_MACRO", "keys", "^z", 2,3, "#FF0000", "fluent:ArrowUndo")
@@ -94,7 +94,7 @@ namespace MacroDeck.Windows.Services
                         CreateBtn(LocalizationManager.GetString("Btn_264"), "KEYBOARD_MACRO", "keys", "i", 0,3, "#32CD32", "fluent:Info"),
                         CreateBtn(LocalizationManager.GetString("Btn_254"), "KEYBOARD_MACRO", "keys", "i", 1,0, "#32CD32", "fluent:HalfAlpha"),
                         CreateBtn(LocalizationManager.GetString("Btn_255"), "KEYBOARD_MACRO", "keys", "o", 1,1, "#32CD32", "fluent:ChevronLeft"),
-                        CreateBtn(LocalizationManager.GetString("Btn_258"), "KEYBOARD_MACRO", "keys", "{SPACE}", 1,2, "#32CD32", "fluent:Camera"),
+                        CreateBtn(LocalizationManager.GetString("Btn_258"), "KEYBOARD_MACRO", "keys", " ", 1,2, "#32CD32", "fluent:Camera"),
                         CreateBtn(LocalizationManager.GetString("Btn_265"), "KEYBOARD_MACRO", "keys", "^r", 1,3, "#32CD32", "fluent:Camera"),
                         CreateBtn(LocalizationManager.GetString("Btn_259"), "KEYBOARD_MACRO", "keys", "^=", 2,0, "#32CD32", "fluent:ZoomIn"),
                         CreateBtn(LocalizationManager.GetString("Btn_260"), "KEYBOARD_MACRO", "keys", "^-", 2,1, "#32CD32", "fluent:ZoomOut"),
@@ -142,7 +142,7 @@ namespace MacroDeck.Windows.Services
         private static Page GenerateCamtasiaPage()
         {
 
-            // "{F10}" and "{SPACE}" are named keys in braces; "^x", "^c" and "^v" are Ctrl+letter.
+            // "{F10}" is a named key in braces, " " is Space; "^x", "^c" and "^v" are Ctrl+letter.
             return new Page
             {
                 Id = Guid.NewGuid().ToString(), Name = LocalizationManager.GetString("Name_65"), Rows = 3, Columns = 4,
@@ -150,7 +150,7 @@ namespace MacroDeck.Windows.Services
                 {
                         CreateBtn(LocalizationManager.GetString("Btn_278"), "KEYBOARD_MACRO", "keys", "^r", 0,0, "#5C2D91", "fluent:Record"),
                         CreateBtn(LocalizationManager.GetString("Btn_154"), "KEYBOARD_MACRO", "keys", "{F10}", 0,1, "#5C2D91", "fluent:Stop"),
-                        CreateBtn(LocalizationManager.GetString("Btn_279"), "KEYBOARD_MACRO", "keys", "{SPACE}", 0,2, "#5C2D91", "fluent:Camera"),
+                        CreateBtn(LocalizationManager.GetString("Btn_279"), "KEYBOARD_MACRO", "keys", " ", 0,2, "#5C2D91", "fluent:Camera"),
                         CreateBtn(LocalizationManager.GetString("Btn_202"), "KEYBOARD_MACRO", "keys", "s", 0,3, "#5C2D91", "fluent:SplitVertical"),
                         CreateBtn(LocalizationManager.GetString("Btn_280"), "KEYBOARD_MACRO", "keys", "^x", 1,0, "#5C2D91", "fluent:Cut"),
                         CreateBtn(LocalizationManager.GetString("Btn_281"), "KEYBOARD_MACRO", "keys", "^c", 1,1, "#5C2D91", "fluent:Copy"),
@@ -180,7 +180,7 @@ namespace MacroDeck.Windows.Services
                 {
                         CreateBtn(LocalizationManager.GetString("Btn_202"), "KEYBOARD_MACRO", "keys", "^b", 0,0, "#F1502F", "fluent:SplitVertical"),
                         CreateBtn(LocalizationManager.GetString("Btn_176"), "KEYBOARD_MACRO", "keys", "{DEL}", 0,1, "#F1502F", "fluent:Delete"),
-                        CreateBtn(LocalizationManager.GetString("Btn_279"), "KEYBOARD_MACRO", "keys", "{SPACE}", 0,2, "#F1502F", "fluent:Camera"),
+                        CreateBtn(LocalizationManager.GetString("Btn_279"), "KEYBOARD_MACRO", "keys", " ", 0,2, "#F1502F", "fluent:Camera"),
                         CreateBtn(LocalizationManager.GetString("Btn_261"), "KEYBOARD_MACRO", "keys", "^z", 0,3, "#F1502F", "fluent:ArrowUndo"),
                         CreateBtn(LocalizationManager.GetString("Btn_281"), "KEYBOARD_MACRO", "keys", "^c", 1,0, "#F1502F", "fluent:Copy"),
                         CreateBtn(LocalizationManager.GetString("Btn_282"), "KEYBOARD_MACRO", "keys", "^v", 1,1, "#F1502F", "fluent:ClipboardPaste"),
@@ -208,7 +208,7 @@ namespace MacroDeck.Windows.Services
                 Id = Guid.NewGuid().ToString(), Name = LocalizationManager.GetString("Name_67"), Rows = 3, Columns = 4,
                 Buttons =
                 {
-                        CreateBtn(LocalizationManager.GetString("Btn_287"), "KEYBOARD_MACRO", "keys", "{SPACE}", 0,0, "#0db7ed", "fluent:Camera"),
+                        CreateBtn(LocalizationManager.GetString("Btn_287"), "KEYBOARD_MACRO", "keys", " ", 0,0, "#0db7ed", "fluent:Camera"),
                         CreateBtn(LocalizationManager.GetString("Btn_278"), "KEYBOARD_MACRO", "keys", "r", 0,1, "#0db7ed", "fluent:Record"),
                         CreateBtn(LocalizationManager.GetString("Btn_288"), "KEYBOARD_MACRO", "keys", "p", 0,2, "#0db7ed", "fluent:Pause"),
                         CreateBtn(LocalizationManager.GetString("Btn_202"), "KEYBOARD_MACRO", "keys", "^i", 0,3, "#0db7ed", "fluent:SplitVertical"),
@@ -233,15 +233,15 @@ namespace MacroDeck.Windows.Services
         private static Page GenerateFLStudioPage()
         {
 
-            // Function keys such as "{F5}" are sent without modifiers, and "^{SPACE}" is
+            // Function keys such as "{F5}" are sent without modifiers, and "^ " is
             // Ctrl+Space.
             return new Page
             {
                 Id = Guid.NewGuid().ToString(), Name = LocalizationManager.GetString("Name_68"), Rows = 3, Columns = 4,
                 Buttons =
                 {
-                        CreateBtn(LocalizationManager.GetString("Btn_258"), "KEYBOARD_MACRO", "keys", "{SPACE}", 0,0, "#FF6C37", "fluent:Camera"),
-                        CreateBtn(LocalizationManager.GetString("Btn_154"), "KEYBOARD_MACRO", "keys", "^{SPACE}", 0,1, "#FF6C37", "fluent:Stop"),
+                        CreateBtn(LocalizationManager.GetString("Btn_258"), "KEYBOARD_MACRO", "keys", " ", 0,0, "#FF6C37", "fluent:Camera"),
+                        CreateBtn(LocalizationManager.GetString("Btn_154"), "KEYBOARD_MACRO", "keys", "^ ", 0,1, "#FF6C37", "fluent:Stop"),
                         CreateBtn(LocalizationManager.GetString("Btn_278"), "KEYBOARD_MACRO", "keys", "r", 0,2, "#FF6C37", "fluent:Record"),
                         CreateBtn(LocalizationManager.GetString("Btn_290"), "KEYBOARD_MACRO", "keys", "^m", 0,3, "#FF6C37", "fluent:Timer"),
 
@@ -273,8 +273,8 @@ namespace MacroDeck.Windows.Services
                 Id = Guid.NewGuid().ToString(), Name = LocalizationManager.GetString("Name_69"), Rows = 3, Columns = 4,
                 Buttons =
                 {
-                        CreateBtn(LocalizationManager.GetString("Btn_279"), "KEYBOARD_MACRO", "keys", "{SPACE}", 0,0, "#F37626", "fluent:Camera"),
-                        CreateBtn(LocalizationManager.GetString("Btn_154"), "KEYBOARD_MACRO", "keys", "{SPACE}", 0,1, "#F37626", "fluent:Stop"),
+                        CreateBtn(LocalizationManager.GetString("Btn_279"), "KEYBOARD_MACRO", "keys", " ", 0,0, "#F37626", "fluent:Camera"),
+                        CreateBtn(LocalizationManager.GetString("Btn_154"), "KEYBOARD_MACRO", "keys", " ", 0,1, "#F37626", "fluent:Stop"),
                         CreateBtn(LocalizationManager.GetString("Btn_278"), "KEYBOARD_MACRO", "keys", "{F9}", 0,2, "#F37626", "fluent:Record"),
                         CreateBtn(LocalizationManager.GetString("Btn_290"), "KEYBOARD_MACRO", "keys", "o", 0,3, "#F37626", "fluent:Timer"),
 
@@ -305,7 +305,7 @@ namespace MacroDeck.Windows.Services
                 Id = Guid.NewGuid().ToString(), Name = LocalizationManager.GetString("Name_70"), Rows = 3, Columns = 4,
                 Buttons =
                 {
-                        CreateBtn(LocalizationManager.GetString("Btn_287"), "KEYBOARD_MACRO", "keys", "{SPACE}", 0,0, "#0078D7", "fluent:Camera"),
+                        CreateBtn(LocalizationManager.GetString("Btn_287"), "KEYBOARD_MACRO", "keys", " ", 0,0, "#0078D7", "fluent:Camera"),
                         CreateBtn(LocalizationManager.GetString("Btn_278"), "KEYBOARD_MACRO", "keys", "^r", 0,1, "#0078D7", "fluent:Record"),
                         CreateBtn(LocalizationManager.GetString("Btn_202"), "KEYBOARD_MACRO", "keys", "s", 0,2, "#0078D7", "fluent:SplitVertical"),
                         CreateBtn(LocalizationManager.GetString("Btn_300"), "KEYBOARD_MACRO", "keys", "m", 0,3, "#0078D7", "fluent:MicOff"),
@@ -330,15 +330,15 @@ namespace MacroDeck.Windows.Services
         private static Page GenerateAdobeAuditionPage()
         {
 
-            // "0" and "9" are sent as top-row digit keys. "+{SPACE}" is Shift+Space and "^+e" is
+            // "0" and "9" are sent as top-row digit keys. "+ " is Shift+Space and "^+e" is
             // Ctrl+Shift+E.
             return new Page
             {
                 Id = Guid.NewGuid().ToString(), Name = LocalizationManager.GetString("Name_71"), Rows = 3, Columns = 4,
                 Buttons =
                 {
-                        CreateBtn(LocalizationManager.GetString("Btn_287"), "KEYBOARD_MACRO", "keys", "{SPACE}", 0,0, "#4A154B", "fluent:Camera"),
-                        CreateBtn(LocalizationManager.GetString("Btn_278"), "KEYBOARD_MACRO", "keys", "+{SPACE}", 0,1, "#4A154B", "fluent:Record"),
+                        CreateBtn(LocalizationManager.GetString("Btn_287"), "KEYBOARD_MACRO", "keys", " ", 0,0, "#4A154B", "fluent:Camera"),
+                        CreateBtn(LocalizationManager.GetString("Btn_278"), "KEYBOARD_MACRO", "keys", "+ ", 0,1, "#4A154B", "fluent:Record"),
                         CreateBtn(LocalizationManager.GetString("Btn_302"), "KEYBOARD_MACRO", "keys", "0", 0,2, "#4A154B", "fluent:Layer"),
                         CreateBtn(LocalizationManager.GetString("Btn_303"), "KEYBOARD_MACRO", "keys", "9", 0,3, "#4A154B", "fluent:Pulse"),
 

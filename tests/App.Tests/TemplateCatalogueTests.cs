@@ -1,4 +1,9 @@
 using System.Linq;
+using System.Text.Json;
+using App.Tests.Support;
+using MacroDeck.Windows.Core;
+using MacroDeck.Windows.Execution;
+using MacroDeck.Windows.Models;
 using MacroDeck.Windows.Models.Library;
 using MacroDeck.Windows.Services;
 using MacroDeck.Windows.Services.Library;
@@ -30,5 +35,20 @@ public class TemplateCatalogueTests
             else
                 Assert.NotEmpty(item.GeneratePages!());
         }
+    }
+
+    [Fact]
+    public void ATemplatesSpaceKeyRunsOnTheVirtualDeck()
+    {
+        TestEnv.FreshData();
+        var page = PageTemplateManager.Templates.First(t => t.Name == LocalizationManager.GetString("Name_65")).Generate()[0];
+        var action = page.Buttons.First(b => b.Label == LocalizationManager.GetString("Btn_279")).Action!;
+
+        // As the virtual deck runs a button of the profile it shows.
+        var validator = new ActionValidator();
+        validator.UpdateAuthorizedActions(new Profile { Id = "deck", Pages = { page } });
+        var reply = new ActionDispatcher(validator).Dispatch(new Envelope { CommandType = action.CommandType, Payload = JsonSerializer.SerializeToElement(action.Payload) });
+
+        Assert.Equal("SUCCESS", reply.Status);
     }
 }

@@ -33,9 +33,9 @@ namespace MacroDeck.Windows.UI.Controls
             layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
             for (int i = 0; i < 5; i++) layout.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 
-            _lblName = new Label { Font = ThemeManager.HeaderFont, AutoSize = true, MaximumSize = new Size(500, 0) };
-            _lblCategory = new Label { Font = ThemeManager.SmallFont, AutoSize = true, Margin = new Padding(3, 5, 3, 15) }.SetThemeRole(ThemeRole.TextMuted);
-            _lblDescription = new Label { Font = ThemeManager.NormalFont, AutoSize = true, MaximumSize = new Size(500, 0) };
+            _lblName = new Label { UseMnemonic = false, Font = ThemeManager.HeaderFont, AutoSize = true, MaximumSize = new Size(500, 0) };
+            _lblCategory = new Label { UseMnemonic = false, Font = ThemeManager.SmallFont, AutoSize = true, Margin = new Padding(3, 5, 3, 15) }.SetThemeRole(ThemeRole.TextMuted);
+            _lblDescription = new Label { UseMnemonic = false, Font = ThemeManager.NormalFont, AutoSize = true, MaximumSize = new Size(500, 0) };
             _lblTags = new Label { Font = ThemeManager.SmallFont, AutoSize = true, Margin = new Padding(3, 15, 3, 15) }.SetThemeRole(ThemeRole.TextAccent);
             _btnApply = UIFactory.CreatePrimaryButton(LocalizationManager.GetString("Pre_Apply"));
             _btnApply.Click += (s, e) =>

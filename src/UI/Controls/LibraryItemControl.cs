@@ -46,6 +46,7 @@ namespace MacroDeck.Windows.UI.Controls
             var name = new Label
             {
                 Text = item.DisplayName,
+                UseMnemonic = false,
                 Font = ThemeManager.SmallBoldFont,
                 Location = new Point(54, 10),
                 AutoSize = true
@@ -53,6 +54,7 @@ namespace MacroDeck.Windows.UI.Controls
             var description = new Label
             {
                 Text = item.Description,
+                UseMnemonic = false,
                 Font = ThemeManager.SmallFont,
                 Location = new Point(54, 32),
                 Size = new Size(260, 32),
