@@ -51,8 +51,8 @@ namespace MacroDeck.Windows.Core
                 else
                 {
                     // A later key replaces an earlier one; only the last key in the string is
-                    // shown.
-                    keyStr = c.ToString();
+                    // shown. A space is the Space key.
+                    keyStr = c == ' ' ? "SPACE" : c.ToString();
                 }
             }
 

@@ -97,6 +97,17 @@ public class LayoutEditorTests
 
         var button = host.Repo.LoadProfile(host.Repo.LoadConfig().ActiveProfileId)!.Pages[0].Buttons.Single(b => b.Label == "Notes");
         Assert.Equal((3, 1, "#123456", "LAUNCH_APP", "notepad.exe"), (button.Row, button.Col, button.BgColor, button.Action!.CommandType, button.Action.Payload["path"]));
+
+        Ui.Run(() =>
+        {
+            Ui.Click(Cell(editor, 3, 0));
+            Ui.Click(TestEnv.Field<Control>(editor, "_btnAddButton"));
+            TestEnv.Field<ComboBox>(editor, "_cmbActionType").SelectedIndex = 2;
+            TestEnv.Field<TextBox>(editor, "_txtBtnPath").Text = " ";
+            Ui.Click(Cell(editor, 3, 1));
+            Assert.Equal("Notes", TestEnv.Field<TextBox>(editor, "_txtBtnLabel").Text);
+            Assert.Equal(" ", ActivePage(editor).Buttons.Single(b => b.Row == 3 && b.Col == 0).Action!.Payload["keys"]);
+        });
     }
 
     [Fact]

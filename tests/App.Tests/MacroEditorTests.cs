@@ -33,6 +33,9 @@ public class MacroEditorTests
 
         Assert.Equal("^+s", TestEnv.Field<string>(view, "_recordedKeys"));
         Assert.Equal("Ctrl + Shift + S", Ui.Run(() => TestEnv.Field<TextBox>(view, "_txtRecorder").Text));
+
+        Record(view, Keys.Control | Keys.Space, 0);
+        Assert.Equal("Ctrl + Space", Ui.Run(() => TestEnv.Field<TextBox>(view, "_txtRecorder").Text));
     }
 
     [Fact]

@@ -57,6 +57,16 @@ public class UiSettingsTests
             Assert.Equal(9999, host.Repo.LoadConfig().ServerPort);
             Assert.True(Ui.Run(() => TestEnv.Field<CheckBox>(view, "_chkStartWithWindows").Checked));
             Assert.True(Ui.AllAnswered);
+
+            var config = Path.Combine(TestEnv.DataDir, "config.json");
+            var before = File.ReadAllText(config);
+            File.WriteAllText(file, "{\"ServerPort\": 916, \"Language\": \"en\"}");
+            string? error = null;
+            Ui.AnswerFile(file);
+            Ui.AnswerMessage(text => error = text);
+            Ui.Run(() => Ui.Click(Ui.FindButton(view, "Import Config")));
+            Assert.NotNull(error);
+            Assert.Equal(before, File.ReadAllText(config));
         }
         finally
         {

@@ -241,10 +241,10 @@ namespace MacroDeck.Windows.UI.Views
             bool isValid = true;
             Control? firstError = null;
 
-            // Payload validation
+            // Payload validation; for a Keyboard action a lone space is a key (Space), not a missing payload.
             if (_cmbActionType.SelectedIndex > 0)
             {
-                if (string.IsNullOrWhiteSpace(_txtBtnPath.Text))
+                if (_cmbActionType.SelectedIndex == 2 ? string.IsNullOrEmpty(_txtBtnPath.Text) : string.IsNullOrWhiteSpace(_txtBtnPath.Text))
                 {
                     _errorProvider.SetError(_txtBtnPath, "Error: Payload is required.");
                     _lblPayloadError.Text = "Missing action payload! The command won't know what to execute. Please provide a path, command, or URL.";

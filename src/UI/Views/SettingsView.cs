@@ -384,11 +384,14 @@ public class SettingsView : UserControl
                 var config = System.Text.Json.JsonSerializer.Deserialize<ProfileConfig>(json);
                 if (config != null)
                 {
-                    // The imported object is saved as is, then the form is refreshed from disk.
-                    // Language and theme are not applied until Save is pressed, and the Run entry
-                    // is not changed.
+                    // The imported object is saved as is, then the form is refreshed from disk;
+                    // when the page cannot load it, the previous config is saved back. Language
+                    // and theme are not applied until Save is pressed, and the Run entry is not
+                    // changed.
+                    var previous = _repo.LoadConfig();
                     _repo.SaveConfig(config);
-                    LoadSettings();
+                    try { LoadSettings(); }
+                    catch { _repo.SaveConfig(previous); throw; }
                     MessageBox.Show(LocalizationManager.GetString("Set_ImportSuccess"), "Import", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
