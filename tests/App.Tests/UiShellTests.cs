@@ -22,12 +22,11 @@ public class UiShellTests
         Environment.SetEnvironmentVariable("ADB_STUB_DEVICES", "SER-9");
         using (var host = new AppHost(startMinimized: false))
         {
-            var notice = TestEnv.Field<NotifyIcon>(host.Tray, "_trayIcon");
+            var tray = TestEnv.Field<NotifyIcon>(host.Tray, "_trayIcon");
             TestEnv.WaitFor(() => TestEnv.StubLog().Contains($"adb -s SER-9 reverse tcp:{host.Port} tcp:{host.Port}"), "the USB watcher's port reverse");
-            TestEnv.WaitFor(() => Ui.Run(() => notice.BalloonTipText) == "Device Reconnected", "the tray notice");
+            TestEnv.WaitFor(() => Ui.Run(() => tray.BalloonTipText) == "Device Reconnected", "the tray notice");
             Environment.SetEnvironmentVariable("ADB_STUB_DEVICES", null);
 
-            var tray = TestEnv.Field<NotifyIcon>(host.Tray, "_trayIcon");
             Assert.Equal(2, tray.ContextMenuStrip.Items.Count);
             Assert.True(Ui.Run(() => host.Dashboard.Visible));
             Assert.IsType<DashboardView>(TestEnv.Field<Control>(host.Dashboard, "_activeView"));
