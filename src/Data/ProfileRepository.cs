@@ -251,9 +251,8 @@ namespace MacroDeck.Windows.Data
             // Path traversal protection
             string fullPath = Path.GetFullPath(path);
             string fullProfilesDir = Path.GetFullPath(_profilesDir);
-            // This is a plain prefix test, so a sibling folder whose name starts with "profiles"
-            // would also pass.
-            if (!fullPath.StartsWith(fullProfilesDir, StringComparison.OrdinalIgnoreCase))
+            // The separator keeps a sibling folder whose name starts with "profiles" out.
+            if (!fullPath.StartsWith(fullProfilesDir + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
             {
                 AppLogger.Log("ProfileRepository", $"Path traversal detected for profile ID: {id}", "WARN");
                 return null;
@@ -300,7 +299,13 @@ namespace MacroDeck.Windows.Data
 
         public void DeleteProfile(string id)
         {
-            string path = Path.Combine(_profilesDir, id + ".json");
+            string path = Path.GetFullPath(Path.Combine(_profilesDir, id + ".json"));
+            // The same traversal check as LoadProfile: only a file inside the profiles folder goes.
+            if (!path.StartsWith(Path.GetFullPath(_profilesDir) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+            {
+                AppLogger.Log("ProfileRepository", $"Path traversal detected for profile ID: {id}", "WARN");
+                return;
+            }
             lock (_fileLock)
             {
                 if (File.Exists(path)) File.Delete(path);

@@ -49,8 +49,8 @@ namespace MacroDeck.Windows.Execution
             }
 
             // Handler exceptions become ERR_INTERNAL holding only the exception type name, so no
-            // exception text reaches the phone.
-            if (_handlers.TryGetValue(envelope.CommandType, out var handler))
+            // exception text reaches the phone. A missing command type is an unknown command.
+            if (envelope.CommandType != null && _handlers.TryGetValue(envelope.CommandType, out var handler))
             {
                 try
                 {

@@ -102,8 +102,8 @@ namespace MacroDeck.Windows.Services
                     // Create a copy to ensure stream can be closed
                     Bitmap bmp = new Bitmap(originalImg);
                     
-                    // Clearing disposes every image cached so far, including ones that were
-                    // already handed out to callers.
+                    // Clearing only drops the cached images; ones already handed out to callers
+                    // stay usable.
                     if (_imageCache.Count > 200) ClearCache();
                     _imageCache[btn.IconRef] = bmp;
                     return bmp;
@@ -322,21 +322,13 @@ namespace MacroDeck.Windows.Services
         }
 
         /// <summary>
-        /// Only the raw image cache is emptied. The padded cache is left untouched.
+        /// Only the raw image cache is emptied. The padded cache is left untouched. The images are
+        /// not disposed, because callers may still hold them; the collector frees them.
         /// </summary>
         private static void ClearCache()
         {
             AppLogger.IncrementEventCount("IconService.ClearCache");
             AppLogger.LogSnapshot("IconService", "Clearing IconCache (Before)");
-            foreach (var img in _imageCache.Values)
-            {
-                if (img != null)
-                {
-                    // Dispose errors are ignored so that one bad image cannot stop the rest from
-                    // being released.
-                    try { img.Dispose(); } catch { }
-                }
-            }
             _imageCache.Clear();
             AppLogger.LogSnapshot("IconService", "Clearing IconCache (After)");
         }

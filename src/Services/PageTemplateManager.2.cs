@@ -21,7 +21,7 @@ public static partial class PageTemplateManager
             Id = Guid.NewGuid().ToString(), Name = LocalizationManager.GetString("Name_50"), Rows = 3, Columns = 4,
             Buttons = { 
                 CreateBtn(LocalizationManager.GetString("Btn_130"), "KEYBOARD_MACRO", "keys", "^+p", 0, 0, "#32CD32", "fluent:Wrench"),
-                CreateBtn(LocalizationManager.GetString("Btn_131"), "KEYBOARD_MACRO", "keys", "^", 0, 1, "#32CD32", "fluent:Delete"),
+                CreateBtn(LocalizationManager.GetString("Btn_131"), "KEYBOARD_MACRO", "keys", "^`", 0, 1, "#32CD32", "fluent:Delete"),
                 CreateBtn(LocalizationManager.GetString("Btn_132"), "KEYBOARD_MACRO", "keys", "^+f", 0, 2, "#32CD32", "fluent:ZoomIn"),
                 CreateBtn(LocalizationManager.GetString("Btn_133"), "KEYBOARD_MACRO", "keys", "^,", 0, 3, "#32CD32", "fluent:Settings"),
                 CreateBtn(LocalizationManager.GetString("Btn_134"), "KEYBOARD_MACRO", "keys", "^/", 1, 0, "#32CD32", "fluent:CommentAdd"),
@@ -116,7 +116,7 @@ public static partial class PageTemplateManager
                 CreateBtn(LocalizationManager.GetString("Btn_166"), "KEYBOARD_MACRO", "keys", "^h", 1, 3, "#F1502F", "fluent:History"), // Rebase
                 CreateBtn(LocalizationManager.GetString("Btn_167"), "KEYBOARD_MACRO", "keys", "^s", 2, 0, "#F1502F", "fluent:Info"), // Status
                 CreateBtn(LocalizationManager.GetString("Btn_168"), "KEYBOARD_MACRO", "keys", "^a", 2, 1, "#F1502F", "fluent:Add"), // Add
-                CreateBtn(LocalizationManager.GetString("Btn_169"), "KEYBOARD_MACRO", "keys", "^s", 2, 2, "#F1502F", "fluent:CloudSync"), // Push
+                CreateBtn(LocalizationManager.GetString("Btn_169"), "KEYBOARD_MACRO", "keys", "^p", 2, 2, "#F1502F", "fluent:CloudSync"), // Push
                 CreateBtn(LocalizationManager.GetString("Btn_170"), "KEYBOARD_MACRO", "keys", "^d", 2, 3, "#F1502F", "fluent:ShieldDismiss") // Restore (Discard)
             }
         };

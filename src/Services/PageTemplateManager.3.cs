@@ -265,9 +265,8 @@ namespace MacroDeck.Windows.Services
         private static Page GenerateAbletonPage()
         {
 
-            // "+" sent alone is read as Shift with nothing after it, not as a plus keystroke; a
-            // literal plus would be written "{+}". The same applies to "-" only where the notation
-            // gives it meaning.
+            // The plus keystroke is written "{+}", because "+" sent alone is read as Shift with
+            // nothing after it. "-" has no meaning in the notation and is sent as it is.
             return new Page
             {
                 Id = Guid.NewGuid().ToString(), Name = LocalizationManager.GetString("Name_69"), Rows = 3, Columns = 4,
@@ -285,7 +284,7 @@ namespace MacroDeck.Windows.Services
 
                         CreateBtn(LocalizationManager.GetString("Btn_202"), "KEYBOARD_MACRO", "keys", "^e", 2,0, "#F37626", "fluent:SplitVertical"),
                         CreateBtn(LocalizationManager.GetString("Btn_299"), "KEYBOARD_MACRO", "keys", "^j", 2,1, "#F37626", "fluent:Merge"),
-                        CreateBtn(LocalizationManager.GetString("Btn_259"), "KEYBOARD_MACRO", "keys", "+", 2,2, "#F37626", "fluent:ZoomIn"),
+                        CreateBtn(LocalizationManager.GetString("Btn_259"), "KEYBOARD_MACRO", "keys", "{+}", 2,2, "#F37626", "fluent:ZoomIn"),
                         CreateBtn(LocalizationManager.GetString("Btn_260"), "KEYBOARD_MACRO", "keys", "-", 2,3, "#F37626", "fluent:ZoomOut")
                 }
             };
@@ -311,7 +310,7 @@ namespace MacroDeck.Windows.Services
                         CreateBtn(LocalizationManager.GetString("Btn_300"), "KEYBOARD_MACRO", "keys", "m", 0,3, "#0078D7", "fluent:MicOff"),
 
                         CreateBtn(LocalizationManager.GetString("Btn_301"), "KEYBOARD_MACRO", "keys", "s", 1,0, "#0078D7", "fluent:Headphones"),
-                        CreateBtn(LocalizationManager.GetString("Btn_259"), "KEYBOARD_MACRO", "keys", "+", 1,1, "#0078D7", "fluent:ZoomIn"),
+                        CreateBtn(LocalizationManager.GetString("Btn_259"), "KEYBOARD_MACRO", "keys", "{+}", 1,1, "#0078D7", "fluent:ZoomIn"),
                         CreateBtn(LocalizationManager.GetString("Btn_260"), "KEYBOARD_MACRO", "keys", "-", 1,2, "#0078D7", "fluent:ZoomOut"),
                         CreateBtn(LocalizationManager.GetString("Btn_261"), "KEYBOARD_MACRO", "keys", "^z", 1,3, "#0078D7", "fluent:ArrowUndo"),
 

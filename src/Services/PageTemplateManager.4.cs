@@ -67,7 +67,7 @@ namespace MacroDeck.Windows.Services
 
         /// <summary>
         /// Btn_409 and Btn_410 send "^=" and "^-" here and on the Photoshop page. The Figma, GIMP
-        /// and Inkscape pages send "+" and "-" under the same labels. Keeping a label key does not
+        /// and Inkscape pages send "{+}" and "-" under the same labels. Keeping a label key does not
         /// carry its key string along, so each page states its own. "^+f9" combines the Ctrl and
         /// Shift prefixes with the key written as f9.
         /// </summary>
@@ -117,7 +117,7 @@ namespace MacroDeck.Windows.Services
                 CreateBtn(Core.LocalizationManager.GetString("Btn_435"), "KEYBOARD_MACRO", "keys", "r", 1, 2, "#FF4500", "fluent:Shapes"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_436"), "KEYBOARD_MACRO", "keys", "o", 1, 3, "#FF4500", "fluent:Shapes"),
                 // Row 2
-                CreateBtn(Core.LocalizationManager.GetString("Btn_409"), "KEYBOARD_MACRO", "keys", "+", 2, 0, "#FF4500", "fluent:ZoomIn"),
+                CreateBtn(Core.LocalizationManager.GetString("Btn_409"), "KEYBOARD_MACRO", "keys", "{+}", 2, 0, "#FF4500", "fluent:ZoomIn"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_410"), "KEYBOARD_MACRO", "keys", "-", 2, 1, "#FF4500", "fluent:ZoomOut"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_428"), "KEYBOARD_MACRO", "keys", "^g", 2, 2, "#FF4500", "fluent:Group"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_437"), "KEYBOARD_MACRO", "keys", "^%c", 2, 3, "#FF4500", "fluent:Copy")
@@ -126,8 +126,8 @@ namespace MacroDeck.Windows.Services
 
         /// <summary>
         /// In these key strings, "^" prefixes a key with Ctrl and "+" prefixes it with Shift. So
-        /// "^+z" means Ctrl+Shift+z, while "^z" means Ctrl+z. A bare "+" or "-" elsewhere on these
-        /// pages is the whole key string. This page reuses Btn_411 and Btn_419 with the same ^z and
+        /// "^+z" means Ctrl+Shift+z, while "^z" means Ctrl+z. A plus alone is written "{+}" on these
+        /// pages, and a bare "-" is the whole key string. This page reuses Btn_411 and Btn_419 with the same ^z and
         /// ^+z as the Lightroom page. Both pages list the twelve entries row by row, with column 0
         /// to column 3 inside each row.
         /// </summary>
@@ -178,7 +178,7 @@ namespace MacroDeck.Windows.Services
                 CreateBtn(Core.LocalizationManager.GetString("Btn_431"), "KEYBOARD_MACRO", "keys", "t", 1, 0, "#1E90FF", "fluent:TextT"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_448"), "KEYBOARD_MACRO", "keys", "n", 1, 1, "#1E90FF", "fluent:Pen"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_401"), "KEYBOARD_MACRO", "keys", "+e", 1, 2, "#1E90FF", "fluent:Eraser"),
-                CreateBtn(Core.LocalizationManager.GetString("Btn_409"), "KEYBOARD_MACRO", "keys", "+", 1, 3, "#1E90FF", "fluent:ZoomIn"),
+                CreateBtn(Core.LocalizationManager.GetString("Btn_409"), "KEYBOARD_MACRO", "keys", "{+}", 1, 3, "#1E90FF", "fluent:ZoomIn"),
                 // Row 2
                 CreateBtn(Core.LocalizationManager.GetString("Btn_410"), "KEYBOARD_MACRO", "keys", "-", 2, 0, "#1E90FF", "fluent:ZoomOut"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_405"), "KEYBOARD_MACRO", "keys", "^+a", 2, 1, "#1E90FF", "fluent:ShieldDismiss"),
@@ -214,7 +214,7 @@ namespace MacroDeck.Windows.Services
                 // Row 2
                 CreateBtn(Core.LocalizationManager.GetString("Btn_428"), "KEYBOARD_MACRO", "keys", "^g", 2, 0, "#FF6347", "fluent:Group"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_429"), "KEYBOARD_MACRO", "keys", "^+g", 2, 1, "#FF6347", "fluent:Ungroup"),
-                CreateBtn(Core.LocalizationManager.GetString("Btn_409"), "KEYBOARD_MACRO", "keys", "+", 2, 2, "#FF6347", "fluent:ZoomIn"),
+                CreateBtn(Core.LocalizationManager.GetString("Btn_409"), "KEYBOARD_MACRO", "keys", "{+}", 2, 2, "#FF6347", "fluent:ZoomIn"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_411"), "KEYBOARD_MACRO", "keys", "^z", 2, 3, "#FF6347", "fluent:ArrowUndo")
             }
         };
@@ -330,7 +330,7 @@ namespace MacroDeck.Windows.Services
                 // Row 0
                 CreateBtn(Core.LocalizationManager.GetString("Btn_466"), "KEYBOARD_MACRO", "keys", "^+m", 0, 0, "#FFD700", "fluent:MicOff"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_482"), "KEYBOARD_MACRO", "keys", "^+d", 0, 1, "#FFD700", "fluent:Headphones"),
-                CreateBtn(Core.LocalizationManager.GetString("Btn_483"), "KEYBOARD_MACRO", "keys", "+", 0, 2, "#FFD700", "fluent:Window"),
+                CreateBtn(Core.LocalizationManager.GetString("Btn_483"), "KEYBOARD_MACRO", "keys", "{+}", 0, 2, "#FFD700", "fluent:Window"),
                 CreateBtn(Core.LocalizationManager.GetString("Btn_484"), "KEYBOARD_MACRO", "keys", "^{ENTER}", 0, 3, "#FFD700", ""),
                 // Row 1
                 CreateBtn(Core.LocalizationManager.GetString("Btn_480"), "KEYBOARD_MACRO", "keys", "^f", 1, 0, "#FFD700", "fluent:ZoomIn"),

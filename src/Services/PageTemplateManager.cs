@@ -179,7 +179,7 @@ public static partial class PageTemplateManager
             Buttons = {
                 CreateBtn(LocalizationManager.GetString("Btn_98"), "LAUNCH_APP", "path", "winword.exe", 0, 0, "#2B579A", "fluent:DocumentWord"),
                 CreateBtn(LocalizationManager.GetString("Btn_99"), "KEYBOARD_MACRO", "keys", "^n", 0, 1, "#2B579A", "fluent:DocumentAdd"),
-                CreateBtn(LocalizationManager.GetString("Btn_100"), "KEYBOARD_MACRO", "keys", "^s", 0, 2, "#2B579A", "fluent:TextBold"),
+                CreateBtn(LocalizationManager.GetString("Btn_94"), "KEYBOARD_MACRO", "keys", "^s", 0, 2, "#2B579A", "fluent:Save"),
                 CreateBtn(LocalizationManager.GetString("Btn_96"), "KEYBOARD_MACRO", "keys", "{F12}", 0, 3, "#2B579A", "fluent:SaveCopy"),
                 CreateBtn(LocalizationManager.GetString("Btn_91"), "KEYBOARD_MACRO", "keys", "^z", 1, 0, "#1F3D6C", "fluent:ArrowUndo"),
                 CreateBtn(LocalizationManager.GetString("Btn_93"), "KEYBOARD_MACRO", "keys", "^y", 1, 1, "#1F3D6C", "fluent:ArrowRedo"),
@@ -190,8 +190,8 @@ public static partial class PageTemplateManager
                 CreateBtn(LocalizationManager.GetString("Btn_100"), "KEYBOARD_MACRO", "keys", "^b", 3, 0, "#2B579A", "fluent:TextBold"),
                 CreateBtn(LocalizationManager.GetString("Btn_101"), "KEYBOARD_MACRO", "keys", "^i", 3, 1, "#2B579A", "fluent:TextItalic"),
                 CreateBtn(LocalizationManager.GetString("Btn_102"), "KEYBOARD_MACRO", "keys", "^u", 3, 2, "#2B579A", "fluent:TextUnderline"),
-                CreateBtn(LocalizationManager.GetString("Btn_101"), "KEYBOARD_MACRO", "keys", "^a", 2, 0, "#2B579A", "fluent:TextItalic"),
-                CreateBtn(LocalizationManager.GetString("Btn_102"), "KEYBOARD_MACRO", "keys", "^f", 3, 2, "#2B579A", "fluent:TextUnderline"),
+                CreateBtn(LocalizationManager.GetString("Btn_92"), "KEYBOARD_MACRO", "keys", "^a", 1, 3, "#2B579A", "fluent:SelectAllOn"),
+                CreateBtn(LocalizationManager.GetString("Btn_95"), "KEYBOARD_MACRO", "keys", "^f", 1, 2, "#2B579A", "fluent:ZoomIn"),
                 CreateBtn(LocalizationManager.GetString("Btn_103"), "KEYBOARD_MACRO", "keys", "^h", 3, 3, "#2B579A", ""),
             }
         };
@@ -207,7 +207,7 @@ public static partial class PageTemplateManager
             Buttons = {
                 CreateBtn(LocalizationManager.GetString("Btn_104"), "LAUNCH_APP", "path", "excel.exe", 0, 0, "#217346", "fluent:DataArea"),
                 CreateBtn(LocalizationManager.GetString("Btn_105"), "KEYBOARD_MACRO", "keys", "^n", 0, 1, "#217346", "fluent:DocumentAdd"),
-                CreateBtn(LocalizationManager.GetString("Btn_106"), "KEYBOARD_MACRO", "keys", "^s", 0, 2, "#217346", "fluent:Wrench"),
+                CreateBtn(LocalizationManager.GetString("Btn_94"), "KEYBOARD_MACRO", "keys", "^s", 0, 2, "#217346", "fluent:Save"),
                 CreateBtn(LocalizationManager.GetString("Btn_96"), "KEYBOARD_MACRO", "keys", "{F12}", 0, 3, "#217346", "fluent:SaveCopy"),
                 CreateBtn(LocalizationManager.GetString("Btn_91"), "KEYBOARD_MACRO", "keys", "^z", 1, 0, "#175231", "fluent:ArrowUndo"),
                 CreateBtn(LocalizationManager.GetString("Btn_93"), "KEYBOARD_MACRO", "keys", "^y", 1, 1, "#175231", "fluent:ArrowRedo"),
@@ -235,7 +235,7 @@ public static partial class PageTemplateManager
             Buttons = {
                 CreateBtn(LocalizationManager.GetString("Btn_110"), "LAUNCH_APP", "path", "powerpnt.exe", 0, 0, "#D24726", "fluent:DocumentPdf"),
                 CreateBtn(LocalizationManager.GetString("Btn_111"), "KEYBOARD_MACRO", "keys", "^n", 0, 1, "#D24726", "fluent:DocumentAdd"),
-                CreateBtn(LocalizationManager.GetString("Btn_112"), "KEYBOARD_MACRO", "keys", "^s", 0, 2, "#D24726", "fluent:DocumentAdd"),
+                CreateBtn(LocalizationManager.GetString("Btn_94"), "KEYBOARD_MACRO", "keys", "^s", 0, 2, "#D24726", "fluent:Save"),
                 CreateBtn(LocalizationManager.GetString("Btn_96"), "KEYBOARD_MACRO", "keys", "{F12}", 0, 3, "#D24726", "fluent:SaveCopy"),
                 CreateBtn(LocalizationManager.GetString("Btn_91"), "KEYBOARD_MACRO", "keys", "^z", 1, 0, "#9E341B", "fluent:ArrowUndo"),
                 CreateBtn(LocalizationManager.GetString("Btn_93"), "KEYBOARD_MACRO", "keys", "^y", 1, 1, "#9E341B", "fluent:ArrowRedo"),

@@ -103,6 +103,7 @@ namespace MacroDeck.Windows.UI
         /// </summary>
         private void RenderGrid()
         {
+            while (_grid.Controls.Count > 0) _grid.Controls[0].Dispose();
             _grid.Controls.Clear();
             _grid.RowStyles.Clear();
             _grid.ColumnStyles.Clear();
@@ -390,9 +391,10 @@ namespace MacroDeck.Windows.UI
         }
 
         /// <summary>
-        /// Deletes without asking, then selects the first remaining profile.
+        /// Deletes without asking, then selects the first remaining profile; when none remains, the
+        /// pages and the grid are emptied.
         /// </summary>
-        private void BtnDelProfile_Click(object? sender, EventArgs e) { if (_activeProfile != null) { _repo.DeleteProfile(_activeProfile.Id); LoadProfilesList(); } }
+        private void BtnDelProfile_Click(object? sender, EventArgs e) { if (_activeProfile != null) { _repo.DeleteProfile(_activeProfile.Id); _activeProfile = null; _activePage = null; LoadProfilesList(); if (_activeProfile == null) { LoadPagesCombo(); RenderGrid(); } } }
         
         private void BtnAddPage_Click(object? sender, EventArgs e) { 
             if (_activeProfile != null) { 

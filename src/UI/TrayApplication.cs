@@ -157,13 +157,15 @@ namespace MacroDeck.Windows.UI
             // token, before UI teardown.
             _cts.Cancel();
             _trayIcon.Visible = false;
+            // Disposing the tray icon clears its Icon, so the icon is read first.
+            var icon = _trayIcon.Icon;
             _trayIcon.Dispose();
             // The tray icon itself was already disposed above, but its Icon is disposed separately
             // here; the shared stock SystemIcons.Application instance is skipped so it is never
             // disposed.
-            if (_trayIcon.Icon != SystemIcons.Application)
+            if (icon != SystemIcons.Application)
             {
-                _trayIcon.Icon?.Dispose();
+                icon?.Dispose();
             }
             if (_dashboard != null && !_dashboard.IsDisposed)
             {

@@ -1,7 +1,7 @@
 /*
- * Stand-in for the Windows desktop (user32.dll and shell32.dll) on a machine without Windows.
- * Built twice, as libuser32.so and libshell32.so; Mono finds them on LD_LIBRARY_PATH for the
- * project's [DllImport("user32.dll")] and [DllImport("shell32.dll")]. Each function only records
+ * Stand-in for the Windows desktop (user32.dll, shell32.dll and powrprof.dll) on a machine without
+ * Windows. Built as libuser32.so, libshell32.so and libpowrprof.so; Mono finds them on
+ * LD_LIBRARY_PATH for the project's [DllImport("user32.dll")] and the others. Each function only records
  * its call and arguments, one line each, to the file named by STUB_LOG, so a run shows what the
  * desktop was asked to do. The icon calls report that there is no icon.
  */
@@ -54,6 +54,13 @@ int PostMessage(void *window, uint32_t message, intptr_t wparam, intptr_t lparam
 }
 
 int DestroyIcon(void *icon) { record("DestroyIcon %p", icon); return 1; }
+
+/* powrprof */
+int SetSuspendState(int hibernate, int force, int disable_wake_event)
+{
+    record("SetSuspendState hibernate=%d force=%d disable_wake_event=%d", hibernate, force, disable_wake_event);
+    return 1;
+}
 
 /* shell32: no icons here. */
 int ExtractIconEx(const uint16_t *file, int index, void **large, void **small, int count)

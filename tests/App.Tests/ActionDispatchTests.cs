@@ -93,7 +93,7 @@ public class ActionDispatchTests
     [InlineData("WINDOW_ACTION", "alt_tab", "vk=0x12 scan=0 flags=0x1\nkeybd_event vk=0x09")]
     [InlineData("SYSTEM_ACTION", "shutdown", "shutdown /s /t 0")]
     [InlineData("SYSTEM_ACTION", "restart", "shutdown /r /t 0")]
-    [InlineData("SYSTEM_ACTION", "sleep", "rundll32.exe powrprof.dll,SetSuspendState 0,1,0")]
+    [InlineData("SYSTEM_ACTION", "sleep", "SetSuspendState hibernate=0 force=1 disable_wake_event=0")]
     [InlineData("SYSTEM_ACTION", "lock", "LockWorkStation")]
     [InlineData("SYSTEM_ACTION", "sign_out", "ExitWindowsEx flags=0x0")]
     [InlineData("SYSTEM_ACTION", "task_manager", "taskmgr")]

@@ -107,6 +107,17 @@ public class LayoutEditorTests
             Ui.Click(Cell(editor, 3, 1));
             Assert.Equal("Notes", TestEnv.Field<TextBox>(editor, "_txtBtnLabel").Text);
             Assert.Equal(" ", ActivePage(editor).Buttons.Single(b => b.Row == 3 && b.Col == 0).Action!.Payload["keys"]);
+
+            // Delete in the label box edits the text; None applied leaves the button without action.
+            var label = TestEnv.Field<TextBox>(editor, "_txtBtnLabel");
+            var delete = Message.Create(label.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero);
+            label.PreProcessMessage(ref delete);
+            var notes = ActivePage(editor).Buttons.Single(b => b.Label == "Notes");
+            TestEnv.Field<ComboBox>(editor, "_cmbActionType").SelectedIndex = 0;
+            Ui.Click(TestEnv.Field<Control>(editor, "_btnApplyButton"));
+            Assert.Null(notes.Action);
+            Assert.True((bool)TestEnv.Call(editor, "ProcessCmdKey", new Message(), Keys.Delete)!);
+            Assert.DoesNotContain(notes, ActivePage(editor).Buttons);
         });
     }
 
@@ -171,6 +182,17 @@ public class LayoutEditorTests
         Ui.AnswerFile(png);
         Press(editor, "_btnBrowseIcon");
         Assert.StartsWith("data:image/png;base64,", model.IconRef);
+        var held = MacroDeck.Windows.Services.IconService.GetIconForButton(model)!;
+        int heldWidth = held.Width;
+        for (int i = 0; i < 201; i++)
+            using (var dot = new Bitmap(1, 1))
+            using (var dotPng = new MemoryStream())
+            {
+                dot.SetPixel(0, 0, Color.FromArgb(255, i, 0, 0));
+                dot.Save(dotPng, System.Drawing.Imaging.ImageFormat.Png);
+                MacroDeck.Windows.Services.IconService.GetIconForButton(new MacroDeck.Windows.Models.Button { IconRef = "data:image/png;base64," + Convert.ToBase64String(dotPng.ToArray()) });
+            }
+        Assert.Equal(heldWidth, held.Width);
 
         Press(editor, "_btnRemoveIcon");
         Assert.Equal("", model.IconRef);
@@ -230,6 +252,14 @@ public class LayoutEditorTests
 
         Ui.Run(() => Ui.Click(DeckButton("Next")));
         Assert.Equal("Page 2 of 2 - Two", Ui.Run(() => TestEnv.Field<Label>(deck, "_lblPageName").Text));
+        Ui.Run(() =>
+        {
+            var prev = TestEnv.Field<Control>(deck, "_btnPrev");
+            // As the message loop delivers a key: first the key processing, then the control.
+            var left = Message.Create(prev.Handle, 0x100, (IntPtr)Keys.Left, IntPtr.Zero);
+            if (!prev.PreProcessMessage(ref left)) TestEnv.Call(prev, "WndProc", left);
+        });
+        Assert.Equal("Page 1 of 2 - One", Ui.Run(() => TestEnv.Field<Label>(deck, "_lblPageName").Text));
         Ui.Run(() => deck.Close());
     }
 }

@@ -82,5 +82,7 @@ public class ProfileRepositoryTests
         File.WriteAllText(Path.Combine(TestEnv.DataDir, "secret.json"), "{\"id\":\"s\",\"name\":\"outside\"}");
 
         Assert.Null(repo.LoadProfile("../secret"));
+        repo.DeleteProfile("../secret");
+        Assert.True(File.Exists(Path.Combine(TestEnv.DataDir, "secret.json")));
     }
 }

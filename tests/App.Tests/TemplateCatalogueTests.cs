@@ -38,6 +38,25 @@ public class TemplateCatalogueTests
     }
 
     [Fact]
+    public void EachTemplateButtonHasItsOwnCellALabelThatFitsItsActionAndAWholeKey()
+    {
+        var pages = PageTemplateManager.Templates.SelectMany(t => t.Generate())
+            .Concat(LibraryRegistry.GetItems().Where(i => i.ItemType != LibraryItemType.MacroBundle).SelectMany(i => i.GeneratePages!())).ToList();
+        static string Action(MacroDeck.Windows.Models.Button b) => b.Action!.CommandType + " " + string.Join(",", b.Action.Payload.Values);
+        foreach (var page in pages)
+        {
+            Assert.True(page.Buttons.GroupBy(b => (b.Row, b.Col)).All(g => g.Count() == 1), page.Name + " puts two buttons in one cell");
+            Assert.True(page.Buttons.GroupBy(b => b.Label).All(g => g.Select(Action).Distinct().Count() == 1), page.Name + " gives one label to two actions");
+            Assert.All(page.Buttons.Where(b => b.Action!.CommandType == "KEYBOARD_MACRO"), b => Assert.NotEqual("", ShortcutFormatter.ToReadable(b.Action!.Payload["keys"])));
+        }
+
+        string On(string page, string label) => Action(pages.First(p => p.Name == page).Buttons.Single(b => b.Label == label));
+        Assert.NotEqual(On(LocalizationManager.GetString("Name_53"), LocalizationManager.GetString("Btn_167")), On(LocalizationManager.GetString("Name_53"), LocalizationManager.GetString("Btn_169")));
+        Assert.Equal(("KEYBOARD_MACRO %z", "KEYBOARD_MACRO ^`", "KEYBOARD_MACRO ^l"),
+            (On("VS Code Profile", "Toggle Word Wrap"), On("VS Code Profile", "Toggle Terminal"), On("Warp AI & Terminal Profile", "Clear Terminal")));
+    }
+
+    [Fact]
     public void ATemplatesSpaceKeyRunsOnTheVirtualDeck()
     {
         TestEnv.FreshData();

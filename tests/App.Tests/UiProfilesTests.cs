@@ -62,9 +62,9 @@ public class UiProfilesTests
     {
         using var host = new AppHost(startMinimized: false, setup: (repo, config) =>
             repo.SaveProfile(new Profile { Id = "other", Name = "Other", Pages = { new Page { Id = "o1", Name = "O" } } }));
+        var view = host.Show<ProfilesView>("_btnProfiles");
         using var phone = host.Phone("--id", "prof-1", "--name", "Pixel", "--linger", "15");
         phone.WaitLine("LAYOUT");
-        var view = host.Show<ProfilesView>("_btnProfiles");
         TestEnv.WaitFor(() => Ui.Run(() => Ui.Find<ComboBox>(Row(view, "Other")).Items.Count) == 2, "the device in the target list");
 
         Ui.Answer(DialogResult.OK);

@@ -14,6 +14,9 @@ public class SystemHandler : ICommandHandler
     [System.Runtime.InteropServices.DllImport("user32.dll", SetLastError = true)]
     private static extern bool ExitWindowsEx(uint uFlags, uint dwReason);
 
+    [System.Runtime.InteropServices.DllImport("powrprof.dll")]
+    private static extern bool SetSuspendState(bool hibernate, bool forceCritical, bool disableWakeEvent);
+
     [System.Runtime.InteropServices.DllImport("user32.dll")]
     private static extern void keybd_event(byte bVk, byte bScan, uint dwFlags, int dwExtraInfo);
 
@@ -42,7 +45,7 @@ public class SystemHandler : ICommandHandler
                     Process.Start(new ProcessStartInfo("shutdown", "/r /t 0") { CreateNoWindow = true });
                     break;
                 case "sleep":
-                    Process.Start(new ProcessStartInfo("rundll32.exe", "powrprof.dll,SetSuspendState 0,1,0") { CreateNoWindow = true });
+                    SetSuspendState(false, true, false);
                     break;
                 case "lock":
                     LockWorkStation();

@@ -131,9 +131,9 @@ namespace MacroDeck.Windows.Services.Library
                 Buttons =
                 {
                     CreateBtn("Launch VS Code", BuiltinMacros.Launch("code.exe"), 0, 0, fg, "fluent:Code"),
-                    CreateBtn("Toggle Terminal", BuiltinMacros.Launch("wt.exe"), 0, 1, fg, "fluent:Terminal"),
+                    CreateBtn("Toggle Terminal", BuiltinMacros.Keyboard("^`"), 0, 1, fg, "fluent:Terminal"),
                     CreateBtn("Format Document", BuiltinMacros.Keyboard("^+[X]"), 0, 2, fg, "fluent:TextAlignLeft"),
-                    CreateBtn("Toggle Word Wrap", BuiltinMacros.Launch("winword.exe"), 1, 0, fg, "fluent:TextWrap"),
+                    CreateBtn("Toggle Word Wrap", BuiltinMacros.Keyboard("%z"), 1, 0, fg, "fluent:TextWrap"),
                     CreateBtn("Command Palette (Ctrl+Shift+P)", BuiltinMacros.Keyboard("^+[X]"), 1, 1, fg, "fluent:Search"),
                     CreateBtn("Run Code", BuiltinMacros.Keyboard("^+[X]"), 1, 2, fg, "fluent:Play"),
                     CreateBtn("Source Control View", BuiltinMacros.Keyboard("^+[X]"), 2, 0, fg, "fluent:Branch")
@@ -157,7 +157,7 @@ namespace MacroDeck.Windows.Services.Library
                 Buttons =
                 {
                     CreateBtn("Launch JetBrains IDE", BuiltinMacros.Launch("idea64.exe"), 0, 0, fg, "fluent:Code"),
-                    CreateBtn("Refactor Code", BuiltinMacros.Keyboard("^+[X]"), 0, 0, fg, "fluent:Wrench"),
+                    CreateBtn("Refactor Code", BuiltinMacros.Keyboard("^+[X]"), 2, 0, fg, "fluent:Wrench"),
                     CreateBtn("Search Everywhere", BuiltinMacros.Keyboard("^+[X]"), 0, 1, fg, "fluent:Search"),
                     CreateBtn("Step Into (Debug)", BuiltinMacros.Keyboard("^+[X]"), 0, 2, fg, "fluent:ArrowStepIn"),
                     CreateBtn("Step Out (Debug)", BuiltinMacros.Keyboard("^+[X]"), 1, 0, fg, "fluent:ArrowStepOut"),
@@ -184,7 +184,7 @@ namespace MacroDeck.Windows.Services.Library
                 {
                     CreateBtn("Launch Visual Studio", BuiltinMacros.Keyboard("^+[X]"), 0, 0, fg, "fluent:WindowDevTools"),
                     CreateBtn("Build Solution", BuiltinMacros.Keyboard("^+[X]"), 0, 1, fg, "fluent:WrenchScrewdriver"),
-                    CreateBtn("Start Debugging (F5)", BuiltinMacros.Keyboard("^+[X]"), 0, 1, fg, "fluent:Bug"),
+                    CreateBtn("Start Debugging (F5)", BuiltinMacros.Keyboard("^+[X]"), 2, 0, fg, "fluent:Bug"),
                     CreateBtn("Stop Debugging", BuiltinMacros.Keyboard("^+[X]"), 0, 2, fg, "fluent:Stop"),
                     CreateBtn("Show Error List", BuiltinMacros.Keyboard("^+[X]"), 1, 0, fg, "fluent:Warning"),
                     CreateBtn("Manage NuGet Packages", BuiltinMacros.Keyboard("^+[X]"), 1, 1, fg, "fluent:PuzzlePiece"),
@@ -212,7 +212,7 @@ namespace MacroDeck.Windows.Services.Library
                     CreateBtn("Generate Prompt / Code", BuiltinMacros.Keyboard("^+[X]"), 0, 1, fg, "fluent:Sparkle"),
                     CreateBtn("Explain Code (AI Chat)", BuiltinMacros.Keyboard("^+[X]"), 0, 2, fg, "fluent:Bot"),
                     CreateBtn("Run MCP Server", BuiltinMacros.Keyboard("^+[X]"), 1, 0, fg, "fluent:Server"),
-                    CreateBtn("Accept AI Suggestion", BuiltinMacros.Keyboard("^+[X]"), 1, 0, fg, "fluent:Checkmark"),
+                    CreateBtn("Accept AI Suggestion", BuiltinMacros.Keyboard("^+[X]"), 1, 2, fg, "fluent:Checkmark"),
                     CreateBtn("Reject AI Suggestion", BuiltinMacros.Keyboard("^+[X]"), 1, 1, fg, "fluent:Dismiss")
                 }
             };
@@ -235,10 +235,10 @@ namespace MacroDeck.Windows.Services.Library
                 {
                     CreateBtn("Launch Warp AI / Terminal", BuiltinMacros.Launch("wt.exe"), 0, 0, fg, "fluent:WindowConsole"),
                     CreateBtn("Ask Warp Drive (AI)", BuiltinMacros.Keyboard("^+[X]"), 0, 1, fg, "fluent:Bot"),
-                    CreateBtn("Clear Terminal", BuiltinMacros.Launch("wt.exe"), 0, 2, fg, "fluent:Delete"),
+                    CreateBtn("Clear Terminal", BuiltinMacros.Keyboard("^l"), 0, 2, fg, "fluent:Delete"),
                     CreateBtn("Split Pane Horizontal", BuiltinMacros.Keyboard("^+[X]"), 1, 1, fg, "fluent:SplitHorizontal"),
                     CreateBtn("Search History", BuiltinMacros.Keyboard("^+[X]"), 1, 0, fg, "fluent:History"),
-                    CreateBtn("SSH Connect", BuiltinMacros.Keyboard("^+[X]"), 1, 1, fg, "fluent:Key")
+                    CreateBtn("SSH Connect", BuiltinMacros.Keyboard("^+[X]"), 1, 2, fg, "fluent:Key")
                 }
             };
         }
@@ -260,7 +260,7 @@ namespace MacroDeck.Windows.Services.Library
                 Buttons =
                 {
                     CreateBtn("Launch Microsoft Word", BuiltinMacros.Launch("winword.exe"), 0, 0, fg, "fluent:DocumentText"),
-                    CreateBtn("Track Changes", BuiltinMacros.Keyboard("^+[X]"), 0, 0, fg, "fluent:DocumentEdit"),
+                    CreateBtn("Track Changes", BuiltinMacros.Keyboard("^+[X]"), 1, 2, fg, "fluent:DocumentEdit"),
                     CreateBtn("Insert Comment", BuiltinMacros.Keyboard("^+[X]"), 0, 1, fg, "fluent:CommentAdd"),
                     CreateBtn("Accept Suggestion", BuiltinMacros.Keyboard("^+[X]"), 0, 2, fg, "fluent:CheckmarkCircle"),
                     CreateBtn("Spell Check", BuiltinMacros.Keyboard("^+[X]"), 1, 0, fg, "fluent:SpellCheck"),
@@ -312,7 +312,7 @@ namespace MacroDeck.Windows.Services.Library
                 Buttons =
                 {
                     CreateBtn("Launch Microsoft Teams", BuiltinMacros.Launch("msteams.exe"), 0, 0, fg, "fluent:People"),
-                    CreateBtn("Toggle Mute", BuiltinMacros.Keyboard("^+[X]"), 0, 0, fg, "fluent:MicOff"),
+                    CreateBtn("Toggle Mute", BuiltinMacros.Keyboard("^+[X]"), 1, 2, fg, "fluent:MicOff"),
                     CreateBtn("Toggle Camera", BuiltinMacros.Keyboard("^+[X]"), 0, 1, fg, "fluent:Camera"),
                     CreateBtn("Share Screen", BuiltinMacros.Keyboard("^+[X]"), 0, 2, fg, "fluent:Desktop"),
                     CreateBtn("Raise Hand", BuiltinMacros.Keyboard("^+[X]"), 1, 0, fg, "fluent:HandRight"),
@@ -418,7 +418,7 @@ namespace MacroDeck.Windows.Services.Library
                     CreateBtn("Launch Git (Bash/GUI)", BuiltinMacros.Keyboard("^+[X]"), 0, 0, fg, "fluent:Branch"),
                     CreateBtn("Git Status", BuiltinMacros.Keyboard("^+[X]"), 0, 1, fg, "fluent:Info"),
                     CreateBtn("Git Add All", BuiltinMacros.Keyboard("^+[X]"), 0, 2, fg, "fluent:Add"),
-                    CreateBtn("Git Commit", BuiltinMacros.Keyboard("^+[X]"), 0, 2, fg, "fluent:Tag"),
+                    CreateBtn("Git Commit", BuiltinMacros.Keyboard("^+[X]"), 2, 1, fg, "fluent:Tag"),
                     CreateBtn("Git Push", BuiltinMacros.Keyboard("^+[X]"), 1, 0, fg, "fluent:ArrowUpRight"),
                     CreateBtn("Git Pull", BuiltinMacros.Keyboard("^+[X]"), 1, 1, fg, "fluent:ArrowDownLeft"),
                     CreateBtn("Git Merge", BuiltinMacros.Keyboard("^+[X]"), 1, 2, fg, "fluent:GitMerge"),
@@ -469,7 +469,7 @@ namespace MacroDeck.Windows.Services.Library
                 Buttons =
                 {
                     CreateBtn("Launch VPN / Network Tool", BuiltinMacros.Keyboard("^+[X]"), 0, 0, fg, "fluent:Shield"),
-                    CreateBtn("VPN Quick Connect", BuiltinMacros.Keyboard("^+[X]"), 0, 0, fg, "fluent:ShieldCheckmark"),
+                    CreateBtn("VPN Quick Connect", BuiltinMacros.Keyboard("^+[X]"), 2, 0, fg, "fluent:ShieldCheckmark"),
                     CreateBtn("VPN Disconnect", BuiltinMacros.Keyboard("^+[X]"), 0, 1, fg, "fluent:ShieldDismiss"),
                     CreateBtn("Toggle Kill Switch", BuiltinMacros.Keyboard("^+[X]"), 0, 2, fg, "fluent:LockClosed"),
                     CreateBtn("Start Packet Capture (Wireshark)", BuiltinMacros.Keyboard("^+[X]"), 1, 0, fg, "fluent:Record"),

@@ -101,9 +101,9 @@ namespace MacroDeck.Windows.UI.Forms
             // Handlers are kept in fields so Dispose can remove the exact same delegates;
             // unsubscribing a fresh lambda would leave the form attached to the server.
             _onTcpStatusChanged = (s, m) => UpdateConnectionPresentation(s, m);
-            // An empty message is enough here: for Connected the text is rebuilt from the session
-            // count, so a client joining or leaving refreshes the count.
-            _onTcpClientsUpdated = () => UpdateConnectionPresentation(_tcp.Status, "");
+            // The last message is passed on: for Connected the text is rebuilt from the session
+            // count, so a client joining or leaving refreshes the count; other states keep theirs.
+            _onTcpClientsUpdated = () => UpdateConnectionPresentation(_tcp.Status, _lastRenderedMessage ?? "");
             
             _tcp.OnStatusChanged += _onTcpStatusChanged;
             _tcp.OnClientsUpdated += _onTcpClientsUpdated;

@@ -270,6 +270,7 @@ namespace MacroDeck.Windows.UI.Forms
         /// </summary>
         private void TreeView_AfterSelect(object? sender, TreeViewEventArgs e)
         {
+            while (_flpButtons.Controls.Count > 0) _flpButtons.Controls[0].Dispose();
             _flpButtons.Controls.Clear();
             _lblMetadata.Text = "";
             _btnImportPack.Visible = false;
@@ -359,6 +360,8 @@ namespace MacroDeck.Windows.UI.Forms
 
             container.Controls.Add(b);
             container.Controls.Add(lbl);
+            // The caption's own font goes with it; the icon belongs to the icon cache and stays.
+            lbl.Disposed += (s, e) => lbl.Font.Dispose();
 
             // Clicking the button, its caption or the surrounding panel all pick the macro, so the
             // whole tile acts as one target and closes the dialog with OK.

@@ -171,8 +171,20 @@ namespace MacroDeck.Windows.UI.Forms
                 if (_btnNext.Enabled) NavigateTo(1);
                 e.Handled = true;
             }
-            // KeyPreview is on, so these keys reach the form before the focused deck button.
+            // KeyPreview is on, so these keys reach the form before the focused deck button; the
+            // arrows come through ProcessCmdKey below.
             base.OnKeyDown(e);
+        }
+
+        /// <summary>
+        /// Arrow keys are dialog keys that move focus between the buttons before any KeyDown, so
+        /// they are taken here and handled as a KeyDown of the form.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData != Keys.Left && keyData != Keys.Right) return base.ProcessCmdKey(ref msg, keyData);
+            OnKeyDown(new KeyEventArgs(keyData));
+            return true;
         }
 
         private void RenderGrid()
@@ -308,7 +320,7 @@ namespace MacroDeck.Windows.UI.Forms
             {
                 AppLogger.Log("VirtualDeckForm", string.Format(Core.LocalizationManager.GetString("Sim_ExecutionFailed"), ex.Message), "ERROR");
                 MessageBox.Show(string.Format(Core.LocalizationManager.GetString("Sim_ExecutionFailed"), ex.Message), 
-                    Core.LocalizationManager.GetString("Sim_ErrorFormat"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Core.LocalizationManager.GetString("Sim_ActionError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
     }

@@ -57,10 +57,9 @@ namespace MacroDeck.Windows.UI.Themes
                         stream.Read(fontData, 0, (int)stream.Length);
                         IntPtr fontPtr = Marshal.AllocCoTaskMem(fontData.Length);
                         Marshal.Copy(fontData, 0, fontPtr, fontData.Length);
-                        // AddMemoryFont copies the font data, which is why the unmanaged block can
-                        // be freed on the next line.
+                        // AddMemoryFont reads the font from this block for as long as the
+                        // collection lives, which is the whole process, so the block is never freed.
                         _pfc.AddMemoryFont(fontPtr, fontData.Length);
-                        Marshal.FreeCoTaskMem(fontPtr);
                     }
                 }
                 catch (System.Exception)
@@ -112,7 +111,7 @@ namespace MacroDeck.Windows.UI.Themes
                 g.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
 
                 using SolidBrush brush = new(color);
-                StringFormat format = new()
+                using StringFormat format = new()
                 {
                     Alignment = StringAlignment.Center,
                     LineAlignment = StringAlignment.Center
@@ -196,7 +195,7 @@ namespace MacroDeck.Windows.UI.Themes
             g.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
 
             using SolidBrush brush = new(color);
-            StringFormat format = new StringFormat
+            using StringFormat format = new StringFormat
             {
                 Alignment = StringAlignment.Center,
                 LineAlignment = StringAlignment.Center

@@ -322,13 +322,15 @@ namespace MacroDeck.Windows.UI.Views
                 btnEdit.MinimumSize = new Size(110, 28);
                 btnEdit.Anchor = AnchorStyles.Right;
                 btnEdit.Margin = new Padding(0);
-                btnEdit.Click += (s, e) => {
+                btnEdit.Click += async (s, e) => {
                     using (var expForm = new MacroDeck.Windows.UI.Forms.DeviceExperienceForm(session.DeviceId, _repo))
                     {
                         if (expForm.ShowDialog() == DialogResult.OK)
                         {
                             Log("Experience config updated for " + session.DeviceName + ". Deploying...");
-                            _deployer.DeployToDeviceAsync(session.DeviceId);
+                            var (success, _) = await _deployer.DeployToDeviceAsync(session.DeviceId);
+                            if (success) Log(string.Format(LocalizationManager.GetString("Dev_DeploySuccessNamed"), session.DeviceName));
+                            else Log(string.Format(LocalizationManager.GetString("Dev_DeployFailed"), session.DeviceName));
                         }
                     }
                 };

@@ -84,12 +84,12 @@ namespace MacroDeck.Windows.UI.Views
                     _cmbShortcut.Items.Add(new ShortcutComboItem { Id = sc.Id, Text = sc.Label });
                 }
                 _cmbShortcut.Enabled = true;
-                // A single real shortcut is selected and applied at once. The apply call runs
-                // while _isUpdatingShortcutUi is still true, and that handler returns early on
-                // this flag.
+                // A single real shortcut is selected and applied at once. The flag is cleared
+                // first, because the apply handler returns early on it.
                 if (_cmbShortcut.Items.Count == 2)
                 {
                     _cmbShortcut.SelectedIndex = 1;
+                    _isUpdatingShortcutUi = false;
                     CmbShortcut_SelectedIndexChanged(null, EventArgs.Empty);
                 }
                 else
@@ -177,9 +177,11 @@ namespace MacroDeck.Windows.UI.Views
             {
                 lbl.Text = baseText + "\n[Restore ↺]";
                 lbl.ForeColor = ThemeManager.Accent;
-                // A new Font object is created on every call while overridden. The else branch
-                // only swaps the font when the style differs.
-                lbl.Font = new Font(lbl.Font, FontStyle.Bold | FontStyle.Underline);
+                // Like the else branch, the font is only swapped when the style differs.
+                if (lbl.Font.Style != (FontStyle.Bold | FontStyle.Underline))
+                {
+                    lbl.Font = new Font(lbl.Font, FontStyle.Bold | FontStyle.Underline);
+                }
                 lbl.Cursor = Cursors.Hand;
                 _toolTip.SetToolTip(lbl, "Click to restore the default recommended value");
             }
@@ -236,6 +238,8 @@ namespace MacroDeck.Windows.UI.Views
         private bool ValidateCurrentButton(bool focusAndExpand)
         {
             _errorProvider.Clear();
+            // Messages from an earlier check are hidden; each failing check below shows its own.
+            foreach (var label in new[] { _lblPayloadError, _lblColorError, _lblGridError }) { label.Visible = false; label.Text = ""; }
             if (_selectedButton == null) return true;
             
             bool isValid = true;
@@ -514,11 +518,10 @@ namespace MacroDeck.Windows.UI.Views
             // Changing the action type from the UI clears the payload, because a path, key list or
             // URL does not carry over between types. Index 0 also drops the button's Action. The
             // payload header caption goes into Tag so UpdateIndicator can add its suffix.
+            // While a button is bound, only the captions and the auto-extract state follow.
             _cmbActionType.SelectedIndexChanged += (s, e) => {
-                if (_isBindingProperties) return;
-                
                 UpdateOverrideIndicators();
-                if (!_isUpdatingShortcutUi)
+                if (!_isUpdatingShortcutUi && !_isBindingProperties)
                 {
                     _isActionTypeOverridden = true;
                     _txtBtnPath.Text = "";
@@ -539,7 +542,7 @@ namespace MacroDeck.Windows.UI.Views
                 if (sel == 2) _lblBtnName.Text = LocalizationManager.GetString("Mac_MacroName") ?? "Macro Name";
                 else _lblBtnName.Text = LocalizationManager.GetString("Gen_Name");
                 
-                if (sel == 0 && _selectedButton != null) _selectedButton.Action = null;
+                if (sel == 0 && _selectedButton != null && !_isBindingProperties) _selectedButton.Action = null;
                 // Icon extraction needs an executable path, so it is enabled only for index 1, the
                 // launch-app type.
                 _btnAutoExtractIcon.Enabled = (sel == 1);
@@ -820,7 +823,8 @@ namespace MacroDeck.Windows.UI.Views
                 BtnDeploy_Click(null, EventArgs.Empty);
                 return true;
             }
-            if (keyData == Keys.Delete && _selectedButton != null)
+            // Delete in a text field edits the text; it deletes the button only from elsewhere.
+            if (keyData == Keys.Delete && _selectedButton != null && !(Control.FromHandle(msg.HWnd) is TextBoxBase))
             {
                 BtnDeleteButton_Click(null, EventArgs.Empty);
                 return true;
@@ -1980,19 +1984,20 @@ namespace MacroDeck.Windows.UI.Views
                 {
                     if (c.Tag == _selectedButton)
                     {
-                        c.Text = _selectedButton.Label;
+                        // Label and icon follow the page's settings, as CreateGridButton draws them.
+                        c.Text = _activePage.ShowLabels ? _selectedButton.Label : string.Empty;
                         try { c.BackColor = System.Drawing.ColorTranslator.FromHtml(_selectedButton.BgColor ?? "#444444"); } catch { }
                         
-                        var img = MacroDeck.Windows.Services.IconService.GetIconForButton(_selectedButton, _activePage);
+                        var img = _activePage.ShowIcons ? MacroDeck.Windows.Services.IconService.GetIconForButton(_selectedButton, _activePage) : null;
                         if (img != null)
                         {
-                            c.BackgroundImage = img;
-                            c.BackgroundImageLayout = ImageLayout.Zoom;
-                            ((Button)c).TextAlign = ContentAlignment.BottomCenter;
+                            ((Button)c).Image = img;
+                            ((Button)c).TextImageRelation = TextImageRelation.ImageAboveText;
+                            ((Button)c).TextAlign = ContentAlignment.MiddleCenter;
                         }
                         else
                         {
-                            c.BackgroundImage = null;
+                            ((Button)c).Image = null;
                             ((Button)c).TextAlign = ContentAlignment.MiddleCenter;
                         }
                         break;
@@ -2043,7 +2048,8 @@ namespace MacroDeck.Windows.UI.Views
             string payloadKey = (type == "LAUNCH_APP") ? "path" : (type == "KEYBOARD_MACRO") ? "keys" : (type == "BROWSER_ACTION") ? "url" : "command";
             if (_selectedButton != null)
             {
-                _selectedButton.Action = new MacroDeck.Windows.Models.ActionItem 
+                // Index 0 ("None") leaves the button without an action, as AutoApplyChanges does.
+                _selectedButton.Action = actionType == 0 ? null : new MacroDeck.Windows.Models.ActionItem 
                 { 
                     CommandType = type, 
                     Payload = new Dictionary<string, string> { { payloadKey, _txtBtnPath.Text } } 
@@ -2470,7 +2476,7 @@ namespace MacroDeck.Windows.UI.Views
             var dummyBtn = new MacroDeck.Windows.Models.Button { 
                 IconRef = _tempIconRef ?? "",
                 Action = new MacroDeck.Windows.Models.ActionItem { 
-                    CommandType = _cmbActionType.SelectedIndex == 1 ? "KEYBOARD_MACRO" : "LAUNCH_APP", 
+                    CommandType = _cmbActionType.SelectedIndex == 2 ? "KEYBOARD_MACRO" : "LAUNCH_APP", 
                     Payload = new Dictionary<string, string> { { "path", _txtBtnPath.Text } } 
                 }
             };

@@ -242,6 +242,7 @@ public class PresetBrowserView : UserControl
 
     private void PopulateList()
     {
+        while (_flpList.Controls.Count > 0) _flpList.Controls[0].Dispose();
         _flpList.Controls.Clear();
         // Rebuilding the list drops the old controls, so the selection and details panel are
         // cleared to match.
@@ -280,6 +281,7 @@ public class PresetBrowserView : UserControl
                     ForeColor = ThemeManager.TextMuted,
                     Margin = new Padding(10, 15, 0, 5)
                 };
+                lblDivider.Disposed += (s, e) => lblDivider.Font.Dispose();
                 _flpList.Controls.Add(lblDivider);
             }
 
@@ -385,14 +387,16 @@ public class PresetBrowserView : UserControl
             // 2. Handle Name Collisions in Target Profile
             foreach (var page in pageBlueprints)
             {
-                // StartsWith counts every existing page whose name begins with the new name, so
-                // "Media" also counts "Media Controls"; two such pages turn the insert into "Media
-                // (3)". A page inside the same template batch is counted once added, so later
+                // Only a page of the same name clashes; the suffix is the first number from 2
+                // whose name is free, so "Media" next to "Media" and "Media (3)" becomes "Media
+                // (2)". A page inside the same template batch is counted once added, so later
                 // pages see earlier ones.
-                var duplicates = current.Pages.Count(p => p.Name.StartsWith(page.Name));
+                string suffixFormat = LocalizationManager.GetString("Gen_DuplicateItemSuffix") ?? "{0} ({1})";
+                int duplicates = 0;
+                while (current.Pages.Any(p => p.Name == (duplicates == 0 ? page.Name : string.Format(suffixFormat, page.Name, duplicates + 1)))) duplicates++;
                 if (duplicates > 0)
                 {
-                    page.Name = string.Format(LocalizationManager.GetString("Gen_DuplicateItemSuffix") ?? "{0} ({1})", page.Name, duplicates + 1);
+                    page.Name = string.Format(suffixFormat, page.Name, duplicates + 1);
                 }
                 current.Pages.Add(page);
             }

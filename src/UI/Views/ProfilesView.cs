@@ -109,11 +109,12 @@ namespace MacroDeck.Windows.UI.Views
             var profiles = _repo.LoadAllProfiles();
             
             // Check if data matches what we have in UI (basic hash-like check)
-            string currentState = string.Join("|", profiles.OrderBy(p => p.Id).Select(p => $"{p.Id}:{p.Name}"));
-            // The early return skips a rebuild only when ids and names are unchanged and rows
-            // already exist. Device list and active-profile changes do not alter this string, so a
-            // client update alone leaves the per-row target combos and assignment labels as they
-            // were.
+            string currentState = string.Join("|", profiles.OrderBy(p => p.Id).Select(p => $"{p.Id}:{p.Name}:{p.Pages.Count}:{p.Pages.Sum(g => g.Buttons.Count)}"))
+                + "#" + string.Join("|", _tcp.GetActiveSessions().Select(s => $"{s.DeviceId}:{s.DeviceName}"))
+                + "#" + string.Join("|", _repo.LoadConfig().DeviceProfiles.OrderBy(d => d.Key).Select(d => $"{d.Key}:{d.Value}"));
+            // The early return skips a rebuild only when the rows already exist and the profiles
+            // (ids, names, page and button counts), the connected devices and the assignments are
+            // unchanged, so the counts, target combos and assignment labels stay current.
             if (currentState == _lastProfileState && _flpProfiles.Controls.Count > 0)
             {
                 AppLogger.IncrementEventCount("ProfilesView.LoadProfiles (Skipped - Unchanged)");
@@ -127,6 +128,7 @@ namespace MacroDeck.Windows.UI.Views
             // leaves it marked as current.
             _lastProfileState = currentState;
 
+            while (_flpProfiles.Controls.Count > 0) _flpProfiles.Controls[0].Dispose();
             _flpProfiles.Controls.Clear();
             var config = _repo.LoadConfig();
 
@@ -227,7 +229,8 @@ namespace MacroDeck.Windows.UI.Views
                 AutoEllipsis = true,
                 Dock = DockStyle.Fill,
                 TextAlign = ContentAlignment.MiddleLeft,
-                Margin = new Padding(10)
+                Margin = new Padding(10),
+                Tag = profile
             };
             UpdateAssignmentLabel(lblAssigned, profile);
             row.Controls.Add(lblAssigned, 1, 0);
@@ -281,8 +284,8 @@ namespace MacroDeck.Windows.UI.Views
             cmbTarget.SelectedIndex = 0;
 
             // Choosing a specific device assigns this profile to it immediately, replacing any
-            // earlier assignment for that device; picking "ALL" changes no assignment until Deploy
-            // is pressed.
+            // earlier assignment for that device, so every row's label is refreshed; picking "ALL"
+            // changes no assignment until Deploy is pressed.
             cmbTarget.SelectionChangeCommitted += (s, e) =>
             {
                 if (cmbTarget.SelectedItem is ComboItem item && item.Id != "ALL")
@@ -292,7 +295,8 @@ namespace MacroDeck.Windows.UI.Views
                     var config = _repo.LoadConfig();
                     config.DeviceProfiles[item.Id] = profile.Id;
                     _repo.SaveConfig(config);
-                    UpdateAssignmentLabel(lblAssigned, profile);
+                    foreach (var label in _flpProfiles.Controls.OfType<TableLayoutPanel>().Select(r => r.GetControlFromPosition(1, 0)).OfType<Label>())
+                        UpdateAssignmentLabel(label, (Profile)label.Tag);
                 }
             };
 
@@ -390,7 +394,9 @@ namespace MacroDeck.Windows.UI.Views
             {
                 menu.Items.Add(LocalizationManager.GetString("Prof_Delete"), null, (s, e) => DeleteProfile(profile));
             }
-            // The menu opens just below the anchor button.
+            // The menu opens just below the anchor button; once closed, it is disposed after its
+            // click has run.
+            menu.Closed += (s, e) => BeginInvoke(new Action(menu.Dispose));
             menu.Show(anchor, new Point(0, anchor.Height));
         }
 
