@@ -1,3 +1,5 @@
+using System.Diagnostics;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using App.Tests.Support;
@@ -27,6 +29,21 @@ public class TemplateLibraryTests
         });
     }
 
+    /// <summary>
+    /// The row's name label, as the screen shows it, holds text-coloured pixels.
+    /// </summary>
+    private static void ShowsItsName(LibraryItemControl item)
+    {
+        Ui.Settle();
+        Assert.True(Ui.Run(() =>
+        {
+            var name = item.Controls.OfType<Label>().First();
+            using var shot = new Bitmap(name.Width, name.Height);
+            using (var g = Graphics.FromImage(shot)) g.CopyFromScreen(name.PointToScreen(Point.Empty), Point.Empty, name.Size);
+            return Enumerable.Range(0, shot.Width * shot.Height).Any(p => shot.GetPixel(p % shot.Width, p / shot.Width).ToArgb() == name.ForeColor.ToArgb());
+        }), $"{item.Item.DisplayName} is not shown.");
+    }
+
     [Fact]
     public void CategoryButtonsAndSearchFilterTheList()
     {
@@ -34,14 +51,22 @@ public class TemplateLibraryTests
         var view = host.Show<PresetBrowserView>("_btnPresets");
         int all = Items(view).Length;
 
+        var leaveAll = Stopwatch.StartNew();
         Ui.Run(() => Ui.Click(Ui.FindButton(TestEnv.Field<FlowLayoutPanel>(view, "_flpCategories"), "Starter Profiles")));
+        leaveAll.Stop();
         Assert.Equal(new[] { "Office Productivity", "Streamer Essentials" }, Items(view).Select(i => i.Item.DisplayName).OrderBy(n => n));
+        Assert.All(Items(view), ShowsItsName);
 
+        var buildAll = Stopwatch.StartNew();
         Ui.Run(() => Ui.Click(Ui.FindButton(TestEnv.Field<FlowLayoutPanel>(view, "_flpCategories"), "All")));
+        buildAll.Stop();
+        // Rows disposed while still in the list cost seconds under Mono, with the list blank.
+        Assert.True(leaveAll.Elapsed < buildAll.Elapsed, $"Leaving all {all} items took {leaveAll.Elapsed}, building them {buildAll.Elapsed}.");
         Ui.Run(() => TestEnv.Field<TextBox>(view, "_txtSearch").Text = "OBS");
         var found = Items(view);
         Assert.InRange(found.Length, 1, all - 1);
         Assert.All(found, i => Assert.True(i.Item.DisplayName.Contains("OBS") || i.Item.Description.Contains("OBS") || i.Item.Tags.Contains("OBS") || i.Item.Category.Contains("OBS")));
+        Assert.All(found.Take(3), ShowsItsName);
     }
 
     [Fact]

@@ -242,8 +242,9 @@ public class PresetBrowserView : UserControl
 
     private void PopulateList()
     {
-        while (_flpList.Controls.Count > 0) _flpList.Controls[0].Dispose();
+        var oldControls = _flpList.Controls.Cast<Control>().ToList();
         _flpList.Controls.Clear();
+        oldControls.ForEach(c => c.Dispose());
         // Rebuilding the list drops the old controls, so the selection and details panel are
         // cleared to match.
         _selectedItem = null;
