@@ -6,7 +6,7 @@ using MacroDeck.Windows.Services;
 
 namespace MacroDeck.Windows.Core
 {
-    public static partial class LocalizationManager
+    public static class LocalizationManager
     {
         /// <summary>
         /// Only ever "en", "pt", "es", "de" or "fr"; SetLanguage maps anything else to "en".
@@ -174,7 +174,7 @@ namespace MacroDeck.Windows.Core
                 _ => _en
             };
 
-            // Lookup is exact on the key; no case folding happens here.
+            // LocalizationDictionary compares keys ignoring case.
             if (current.TryGetValue(key, out var translation)) return translation;
             
             // Fallback to EN

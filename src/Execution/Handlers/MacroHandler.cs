@@ -1,5 +1,6 @@
 using System;
 using System.Text.Json;
+using System.Windows.Forms;
 using MacroDeck.Windows.Models;
 using MacroDeck.Windows.Services;
 
@@ -34,10 +35,10 @@ public class MacroHandler : ICommandHandler
                 var keys = keysElem.GetString() ?? "";
                 AppLogger.Log("MacroHandler", "Executing macro keys action.", "DEBUG");
 
-                if (keys == "{MEDIA_PLAY_PAUSE}") PressMediaKey(0xB3);
-                else if (keys == "{MEDIA_NEXT_TRACK}") PressMediaKey(0xB0);
-                else if (keys == "{MEDIA_PREV_TRACK}") PressMediaKey(0xB1);
-                else if (keys == "{VOLUME_MUTE}") PressMediaKey(0xAD);
+                if (keys == "{MEDIA_PLAY_PAUSE}") PressMediaKey((byte)Keys.MediaPlayPause);
+                else if (keys == "{MEDIA_NEXT_TRACK}") PressMediaKey((byte)Keys.MediaNextTrack);
+                else if (keys == "{MEDIA_PREV_TRACK}") PressMediaKey((byte)Keys.MediaPreviousTrack);
+                else if (keys == "{VOLUME_MUTE}") PressMediaKey((byte)Keys.VolumeMute);
                 else
                 {
                     var hasWin = keys.Contains("#");
@@ -47,13 +48,13 @@ public class MacroHandler : ICommandHandler
                     {
                         try
                         {
-                            if (hasWin) keybd_event(0x5B, 0, KEYEVENTF_EXTENDEDKEY, 0); // LWin Down
+                            if (hasWin) keybd_event((byte)Keys.LWin, 0, KEYEVENTF_EXTENDEDKEY, 0); // LWin Down
                             if (!string.IsNullOrEmpty(finalKeys))
-                                System.Windows.Forms.SendKeys.SendWait(finalKeys);
+                                SendKeys.SendWait(finalKeys);
                         }
                         finally
                         {
-                            if (hasWin) keybd_event(0x5B, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // LWin Up
+                            if (hasWin) keybd_event((byte)Keys.LWin, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // LWin Up
                         }
                     };
 

@@ -1,5 +1,6 @@
 using System;
 using System.Text.Json;
+using System.Windows.Forms;
 using MacroDeck.Windows.Models;
 using MacroDeck.Windows.Services;
 
@@ -37,12 +38,12 @@ public class MediaHandler : ICommandHandler
 
             switch (cmd)
             {
-                case "play_pause": PressMediaKey(0xB3); break;
-                case "next": PressMediaKey(0xB0); break;
-                case "prev": PressMediaKey(0xB1); break;
-                case "vol_up": PressMediaKey(0xAF); break;
-                case "vol_down": PressMediaKey(0xAE); break;
-                case "mute": PressMediaKey(0xAD); break;
+                case "play_pause": PressMediaKey((byte)Keys.MediaPlayPause); break;
+                case "next": PressMediaKey((byte)Keys.MediaNextTrack); break;
+                case "prev": PressMediaKey((byte)Keys.MediaPreviousTrack); break;
+                case "vol_up": PressMediaKey((byte)Keys.VolumeUp); break;
+                case "vol_down": PressMediaKey((byte)Keys.VolumeDown); break;
+                case "mute": PressMediaKey((byte)Keys.VolumeMute); break;
                 default: return EnvelopeHelper.CreateError(request, "ERR_UNKNOWN_COMMAND", $"Unknown media command '{cmd}'.");
             }
 

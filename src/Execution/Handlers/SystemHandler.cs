@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Text.Json;
+using System.Windows.Forms;
 using MacroDeck.Windows.Models;
 using MacroDeck.Windows.Services;
 
@@ -19,6 +20,9 @@ public class SystemHandler : ICommandHandler
 
     [System.Runtime.InteropServices.DllImport("user32.dll")]
     private static extern void keybd_event(byte bVk, byte bScan, uint dwFlags, int dwExtraInfo);
+
+    private const int KEYEVENTF_EXTENDEDKEY = 0x0001;
+    private const int KEYEVENTF_KEYUP = 0x0002;
 
     public Envelope Handle(Envelope request)
     {
@@ -67,10 +71,10 @@ public class SystemHandler : ICommandHandler
                     break;
                 case "show_desktop":
                     // Simulate WIN + D
-                    keybd_event(0x5B, 0, 0x0001, 0); // LWin Down
-                    keybd_event(0x44, 0, 0x0001, 0); // D Down
-                    keybd_event(0x44, 0, 0x0003, 0); // D Up
-                    keybd_event(0x5B, 0, 0x0003, 0); // LWin Up
+                    keybd_event((byte)Keys.LWin, 0, KEYEVENTF_EXTENDEDKEY, 0); // LWin Down
+                    keybd_event((byte)Keys.D, 0, KEYEVENTF_EXTENDEDKEY, 0); // D Down
+                    keybd_event((byte)Keys.D, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // D Up
+                    keybd_event((byte)Keys.LWin, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // LWin Up
                     break;
                 default: return EnvelopeHelper.CreateError(request, "ERR_UNKNOWN_COMMAND", $"Unknown system command '{cmd}'.");
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Text.Json;
+using System.Windows.Forms;
 using MacroDeck.Windows.Models;
 using MacroDeck.Windows.Services;
 
@@ -60,22 +61,22 @@ public class WindowHandler : ICommandHandler
                     PostMessage(hWnd, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
                     break;
                 case "snap_left":
-                    keybd_event(0x5B, 0, KEYEVENTF_EXTENDEDKEY, 0); // LWin Down
-                    keybd_event(0x25, 0, KEYEVENTF_EXTENDEDKEY, 0); // Left Down
-                    keybd_event(0x25, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // Left Up
-                    keybd_event(0x5B, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // LWin Up
+                    keybd_event((byte)Keys.LWin, 0, KEYEVENTF_EXTENDEDKEY, 0); // LWin Down
+                    keybd_event((byte)Keys.Left, 0, KEYEVENTF_EXTENDEDKEY, 0); // Left Down
+                    keybd_event((byte)Keys.Left, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // Left Up
+                    keybd_event((byte)Keys.LWin, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // LWin Up
                     break;
                 case "snap_right":
-                    keybd_event(0x5B, 0, KEYEVENTF_EXTENDEDKEY, 0); // LWin Down
-                    keybd_event(0x27, 0, KEYEVENTF_EXTENDEDKEY, 0); // Right Down
-                    keybd_event(0x27, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // Right Up
-                    keybd_event(0x5B, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // LWin Up
+                    keybd_event((byte)Keys.LWin, 0, KEYEVENTF_EXTENDEDKEY, 0); // LWin Down
+                    keybd_event((byte)Keys.Right, 0, KEYEVENTF_EXTENDEDKEY, 0); // Right Down
+                    keybd_event((byte)Keys.Right, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // Right Up
+                    keybd_event((byte)Keys.LWin, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // LWin Up
                     break;
                 case "alt_tab":
-                    keybd_event(0x12, 0, KEYEVENTF_EXTENDEDKEY, 0); // Alt Down
-                    keybd_event(0x09, 0, KEYEVENTF_EXTENDEDKEY, 0); // Tab Down
-                    keybd_event(0x09, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // Tab Up
-                    keybd_event(0x12, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // Alt Up
+                    keybd_event((byte)Keys.Menu, 0, KEYEVENTF_EXTENDEDKEY, 0); // Alt Down
+                    keybd_event((byte)Keys.Tab, 0, KEYEVENTF_EXTENDEDKEY, 0); // Tab Down
+                    keybd_event((byte)Keys.Tab, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // Tab Up
+                    keybd_event((byte)Keys.Menu, 0, KEYEVENTF_EXTENDEDKEY | KEYEVENTF_KEYUP, 0); // Alt Up
                     break;
                 default: return EnvelopeHelper.CreateError(request, "ERR_UNKNOWN_COMMAND", $"Unknown window command '{cmd}'.");
             }
