@@ -1,19 +1,9 @@
 using MacroDeck.Windows.Models;
-using System.Text;
-using System.Windows.Forms;
 using MacroDeck.Windows.Core;
-using System.Net.NetworkInformation;
-using System.Net.Sockets;
-using System.Runtime.InteropServices;
 using System;
-using System.Collections.Concurrent;
-using System.Drawing.Drawing2D;
 
 namespace MacroDeck.Windows.Services
 {
-    // ==========================================
-    // 1. PAGE TEMPLATE MANAGER
-    // ==========================================
     public static partial class PageTemplateManager
     {
         /// <summary>
