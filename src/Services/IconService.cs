@@ -68,7 +68,7 @@ namespace MacroDeck.Windows.Services
         {
             if (btn == null) return null;
 
-            // 0. Handle Fluent Icons
+            // Fluent icons
             if (!string.IsNullOrEmpty(btn.IconRef) && btn.IconRef.StartsWith("fluent:", StringComparison.OrdinalIgnoreCase))
             {
                 // If the fluent lookup gives null, the code falls through to the later sources
@@ -77,7 +77,7 @@ namespace MacroDeck.Windows.Services
                 if (fluentIcon != null) return fluentIcon;
             }
 
-            // 0.5 Handle System Icons
+            // System icons
             if (!string.IsNullOrEmpty(btn.IconRef) && btn.IconRef.StartsWith("sys:"))
             {
                 // Unlike the "fluent:" check, this prefix test is case-sensitive.
@@ -85,7 +85,7 @@ namespace MacroDeck.Windows.Services
                 if (sysIcon != null) return sysIcon;
             }
 
-            // 1. Handle Custom Uploaded Icons (Base64)
+            // Custom uploaded icons (Base64)
             if (!string.IsNullOrEmpty(btn.IconRef) && btn.IconRef.StartsWith("data:image/png;base64,"))
             {
                 // Decoded uploads are cached under the whole data URI, so identical uploads share
@@ -113,15 +113,13 @@ namespace MacroDeck.Windows.Services
 
             if (btn.Action == null) return null;
 
-            // 2. Intelligent Icon Selection Strategy
-
-            // Strategy A: App Launcher -> Uses the App Icon
+            // App launcher: the app's own icon
             if (btn.Action.CommandType == "LAUNCH_APP" && btn.Action.Payload.TryGetValue("path", out string? appPath))
             {
                 return GetIconFromPath(appPath);
             }
 
-            // Strategy B: Keyboard Macro -> Semantic Icons
+            // Keyboard macro: the symbol of a known shortcut
             if (btn.Action.CommandType == "KEYBOARD_MACRO" && btn.Action.Payload.TryGetValue("keys", out string? keys))
             {
                 // Shortcut strings are matched exactly, ignoring case. Any extra keys or spaces
@@ -175,7 +173,7 @@ namespace MacroDeck.Windows.Services
                 }
             }
 
-            // Strategy D: Semantic System & Media Icons
+            // Media, system and window commands: their symbol
             if (btn.Action.Payload.TryGetValue("command", out string? cmd))
             {
                 Windows.UI.Themes.SystemAction? semantic = null;
@@ -212,7 +210,7 @@ namespace MacroDeck.Windows.Services
                 }
             }
 
-            // Strategy C: Complex Macros -> Find linked app icon or generic
+            // Other macros: a launcher's icon from the page, or the drawn keyboard
             if (btn.Action.CommandType == "KEYBOARD_MACRO")
             {
                 // A macro with no symbol borrows the icon of the first launcher on the same page
@@ -251,10 +249,10 @@ namespace MacroDeck.Windows.Services
             // empty key and is cached as a failure.
             if (string.IsNullOrWhiteSpace(path)) return null;
 
-            // 1. Sanitize Input: Remove leading/trailing quotes
+            // Remove leading and trailing quotes
             path = path.Trim('"');
 
-            // 2. Check Cache First
+            // Check the cache first
             if (_imageCache.TryGetValue(path, out var cached)) return cached;
 
             try
@@ -339,36 +337,36 @@ namespace MacroDeck.Windows.Services
             if (System.IO.Path.IsPathRooted(path)) return path;
 
             // System Paths first
-            string sys = Environment.GetFolderPath(Environment.SpecialFolder.System);
+            string systemDir = Environment.GetFolderPath(Environment.SpecialFolder.System);
             // The system folder is searched before PATH, so a system binary wins over one with the
             // same name found elsewhere.
-            string c = System.IO.Path.Combine(sys, path);
-            if (System.IO.File.Exists(c)) return c;
+            string candidate = System.IO.Path.Combine(systemDir, path);
+            if (System.IO.File.Exists(candidate)) return candidate;
 
             // The ".exe" suffix is only tried when the name lacks it. For example, "notepad" can
             // find "notepad.exe".
             if (!path.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
             {
-                c = System.IO.Path.Combine(sys, path + ".exe");
-                if (System.IO.File.Exists(c)) return c;
+                candidate = System.IO.Path.Combine(systemDir, path + ".exe");
+                if (System.IO.File.Exists(candidate)) return candidate;
             }
 
             // Environment PATH
-            string? pv = Environment.GetEnvironmentVariable("PATH");
-            if (pv != null)
+            string? pathVariable = Environment.GetEnvironmentVariable("PATH");
+            if (pathVariable != null)
             {
-                foreach (var p in pv.Split(System.IO.Path.PathSeparator))
+                foreach (var dir in pathVariable.Split(System.IO.Path.PathSeparator))
                 {
                     try
                     {
                         // A PATH entry with invalid characters can make Combine or Exists throw.
                         // The catch skips just that entry.
-                        string c2 = System.IO.Path.Combine(p, path);
-                        if (System.IO.File.Exists(c2)) return c2;
+                        candidate = System.IO.Path.Combine(dir, path);
+                        if (System.IO.File.Exists(candidate)) return candidate;
                         if (!path.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
                         {
-                            c2 = System.IO.Path.Combine(p, path + ".exe");
-                            if (System.IO.File.Exists(c2)) return c2;
+                            candidate = System.IO.Path.Combine(dir, path + ".exe");
+                            if (System.IO.File.Exists(candidate)) return candidate;
                         }
                     }
                     catch { }

@@ -170,7 +170,7 @@ namespace MacroDeck.Windows.Services.Library
             // split into a program and its arguments is up to the LAUNCH_APP handler.
             yield return new LibraryItem { ItemType = LibraryItemType.MacroBundle, Category = "CUSTOM_UNCATEGORIZED", Subcategory = LocalizationManager.GetString("Sub_Uncategorized") ?? "", DisplayName = LocalizationManager.GetString("Btn_275"), GenerateAction = () => BuiltinMacros.CreateCommand("LAUNCH_APP", "path", "cmd.exe /c echo Hello") };
 
-            // --- NEW APP MACROS ---
+            // --- WARP AI MACROS ---
             yield return new LibraryItem { ItemType = LibraryItemType.MacroBundle, Category = "DEVELOPER_IT", Subcategory = "Warp AI", DisplayName = "Ask Warp Drive", PreviewIconRef = "fluent:Bot" };
 
             // --- OFFICE APP MACROS ---
