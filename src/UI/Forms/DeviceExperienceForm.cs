@@ -93,8 +93,8 @@ namespace MacroDeck.Windows.UI.Forms
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 55F));
             mainPanel.Controls.Add(table);
 
-            string gen_str = LocalizationManager.GetString("Set_GeneralSettings") ?? "General Settings";
-            string anim_str = LocalizationManager.GetString("Set_AnimHaptics") ?? "Animations & Haptics";
+            string generalTitle = LocalizationManager.GetString("Set_GeneralSettings") ?? "General Settings";
+            string animationTitle = LocalizationManager.GetString("Set_AnimHaptics") ?? "Animations & Haptics";
 
             // Section headers go in column 0 and advance the row on their own. Each label stays on
             // the current row while its combo fills column 1 and then advances. That gives ten
@@ -102,7 +102,7 @@ namespace MacroDeck.Windows.UI.Forms
             int row = 0;
             table.Controls.Add(new Label
             {
-                Text = gen_str.ToUpperInvariant(),
+                Text = generalTitle.ToUpperInvariant(),
                 Font = ThemeManager.HeaderFont,
                 AutoSize = true,
                 Margin = new Padding(0, 0, 0, 5)
@@ -182,7 +182,7 @@ namespace MacroDeck.Windows.UI.Forms
 
             table.Controls.Add(new Label
             {
-                Text = anim_str.ToUpperInvariant(),
+                Text = animationTitle.ToUpperInvariant(),
                 Font = ThemeManager.HeaderFont,
                 AutoSize = true,
                 Margin = new Padding(0, 20, 0, 5)

@@ -25,7 +25,7 @@ namespace MacroDeck.Windows.UI.Themes
         /// The collection is created once per process and reused, so the embedded font data is
         /// loaded only on the first call.
         /// </summary>
-        private static PrivateFontCollection? _pfc;
+        private static PrivateFontCollection? _fontCollection;
 
         /// <summary>
         /// There is only one active Font. Requesting a new size disposes the current font and
@@ -41,9 +41,9 @@ namespace MacroDeck.Windows.UI.Themes
 
             // The null check guards font loading as well as construction. If the resource is
             // missing or loading throws, the collection stays empty and is not retried.
-            if (_pfc == null)
+            if (_fontCollection == null)
             {
-                _pfc = new PrivateFontCollection();
+                _fontCollection = new PrivateFontCollection();
                 try
                 {
                     var assembly = Assembly.GetExecutingAssembly();
@@ -59,7 +59,7 @@ namespace MacroDeck.Windows.UI.Themes
                         Marshal.Copy(fontData, 0, fontPtr, fontData.Length);
                         // AddMemoryFont reads the font from this block for as long as the
                         // collection lives, which is the whole process, so the block is never freed.
-                        _pfc.AddMemoryFont(fontPtr, fontData.Length);
+                        _fontCollection.AddMemoryFont(fontPtr, fontData.Length);
                     }
                 }
                 catch (System.Exception)
@@ -69,11 +69,11 @@ namespace MacroDeck.Windows.UI.Themes
 
             // An empty collection means the embedded font never loaded, so the installed system
             // icon font is used instead.
-            if (_pfc.Families.Length > 0)
+            if (_fontCollection.Families.Length > 0)
             {
                 // GraphicsUnit.Pixel makes size mean pixels, which matches the size-by-size
                 // bitmap, independent of screen DPI.
-                _fluentFont = new System.Drawing.Font(_pfc.Families[0], size, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
+                _fluentFont = new System.Drawing.Font(_fontCollection.Families[0], size, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel);
             }
             else
             {

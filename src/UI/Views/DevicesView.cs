@@ -76,26 +76,26 @@ namespace MacroDeck.Windows.UI.Views
             // log card in column 0.
             mainLayout.SetRowSpan(statusCard, 2);
 
-            TableLayoutPanel sl = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, AutoScroll = false, ColumnCount = 1 };
-            statusCard.Controls.Add(sl);
+            TableLayoutPanel statusLayout = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, AutoScroll = false, ColumnCount = 1 };
+            statusCard.Controls.Add(statusLayout);
 
             FlowLayoutPanel statGrid = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, FlowDirection = FlowDirection.LeftToRight, WrapContents = true, Margin = new Padding(0, 0, 0, 10) };
-            sl.Controls.Add(statGrid);
+            statusLayout.Controls.Add(statGrid);
 
             _indicatorStatus = new Panel { Size = new Size(16, 16), Margin = new Padding(0, 8, 5, 0) };
             // The indicator is clipped to a 16x16 ellipse to form a round dot. The region keeps
             // its own copy of the path, so the path can be disposed here.
-            using (var gp = new System.Drawing.Drawing2D.GraphicsPath()) { gp.AddEllipse(0, 0, 16, 16); _indicatorStatus.Region = new Region(gp); _indicatorStatus.BackColor = ThemeManager.Danger; statGrid.Controls.Add(_indicatorStatus); }
+            using (var path = new System.Drawing.Drawing2D.GraphicsPath()) { path.AddEllipse(0, 0, 16, 16); _indicatorStatus.Region = new Region(path); _indicatorStatus.BackColor = ThemeManager.Danger; statGrid.Controls.Add(_indicatorStatus); }
 
             _lblStatus = new Label { Text = LocalizationManager.GetString("Dev_Waiting") ?? "Waiting...", AutoSize = true, Font = new Font("Segoe UI", 12, FontStyle.Bold), ForeColor = ThemeManager.Text, Margin = new Padding(0, 3, 20, 0) };
             statGrid.Controls.Add(_lblStatus);
 
             Label hint = new Label { Text = LocalizationManager.GetString("Dev_HintWifi") ?? "Hint: Ensure network is private", AutoSize = true, Font = ThemeManager.NormalFont, ForeColor = ThemeManager.TextMuted, Margin = new Padding(0, 4, 0, 0) };
-            sl.Controls.Add(hint);
+            statusLayout.Controls.Add(hint);
 
             _tlpSessions = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, ColumnCount = 1, Margin = new Padding(0, 10, 0, 10) };
             _tlpSessions.SetThemeRole(ThemeRole.Background);
-            sl.Controls.Add(_tlpSessions);
+            statusLayout.Controls.Add(_tlpSessions);
 
             // 2. Actions Pane
             Panel actionCard = UIFactory.CreateCard(LocalizationManager.GetString("Dev_SyncActions") ?? "Sync Actions");
@@ -104,8 +104,8 @@ namespace MacroDeck.Windows.UI.Views
             actionCard.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             mainLayout.Controls.Add(actionCard, 0, 0);
 
-            FlowLayoutPanel al = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, FlowDirection = FlowDirection.LeftToRight, WrapContents = true, Margin = new Padding(0) };
-            actionCard.Controls.Add(al);
+            FlowLayoutPanel actionsPanel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, FlowDirection = FlowDirection.LeftToRight, WrapContents = true, Margin = new Padding(0) };
+            actionCard.Controls.Add(actionsPanel);
 
             var btnPair = UIFactory.CreatePrimaryButton(LocalizationManager.GetString("Dev_PairQR") ?? "Pair QR");
             btnPair.AutoSize = true;
@@ -117,14 +117,14 @@ namespace MacroDeck.Windows.UI.Views
                 using (var qrForm = new PairingForm(_tcp.Security.GeneratePairingToken(ip, port), _tcp.Security, ip, port))
                     qrForm.ShowDialog();
             };
-            al.Controls.Add(btnPair);
+            actionsPanel.Controls.Add(btnPair);
 
             var btnRefresh = UIFactory.CreateSecondaryButton(LocalizationManager.GetString("Gen_Update") ?? "Update");
             btnRefresh.AutoSize = true;
             btnRefresh.MinimumSize = new Size(0, 35);
             btnRefresh.Padding = new Padding(10, 0, 10, 0);
             btnRefresh.Click += (s, e) => RefreshData();
-            al.Controls.Add(btnRefresh);
+            actionsPanel.Controls.Add(btnRefresh);
 
             var btnPush = UIFactory.CreatePrimaryButton(LocalizationManager.GetString("Dev_ForceSync") ?? "Force Sync", null, null, SystemAction.Sync);
             btnPush.AutoSize = true;
@@ -136,7 +136,7 @@ namespace MacroDeck.Windows.UI.Views
                 if (success) Log(string.Format(LocalizationManager.GetString("Dev_LastDeploy") ?? "Last Deploy: {0} ({1})", DateTime.Now.ToString("HH:mm:ss"), LocalizationManager.GetString("Dash_Success") ?? "Success"));
                 else Log(string.Format(LocalizationManager.GetString("Dev_LastDeploy") ?? "Last Deploy: {0} ({1})", DateTime.Now.ToString("HH:mm:ss"), LocalizationManager.GetString("Dash_Failed") ?? "Failed"));
             };
-            al.Controls.Add(btnPush);
+            actionsPanel.Controls.Add(btnPush);
 
             var btnAdb = UIFactory.CreateSecondaryButton(LocalizationManager.GetString("Dev_RestartAdb") ?? "Restart ADB");
             btnAdb.AutoSize = true;
@@ -150,8 +150,8 @@ namespace MacroDeck.Windows.UI.Views
                 _ = System.Threading.Tasks.Task.Run(async () => {
                     try
                     {
-                        var psiRev = new System.Diagnostics.ProcessStartInfo { FileName = "adb", Arguments = $"reverse tcp:{port} tcp:{port}", UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, CreateNoWindow = true };
-                        using (var p = System.Diagnostics.Process.Start(psiRev))
+                        var startInfo = new System.Diagnostics.ProcessStartInfo { FileName = "adb", Arguments = $"reverse tcp:{port} tcp:{port}", UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, CreateNoWindow = true };
+                        using (var p = System.Diagnostics.Process.Start(startInfo))
                         {
                             if (p == null) return;
                             // Both streams are read while the process runs, so that a full output
@@ -177,10 +177,10 @@ namespace MacroDeck.Windows.UI.Views
                     catch (Exception ex) { BeginInvoke(new Action(() => Log(string.Format(LocalizationManager.GetString("Dev_LogAdbFailed") ?? "ADB failed: {0}", ex.Message)))); }
                 });
             };
-            al.Controls.Add(btnAdb);
+            actionsPanel.Controls.Add(btnAdb);
 
             FlowLayoutPanel portPanel = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false, FlowDirection = FlowDirection.LeftToRight, Margin = new Padding(20, 5, 0, 0) };
-            al.Controls.Add(portPanel);
+            actionsPanel.Controls.Add(portPanel);
 
             Label lblPort = new Label { Text = LocalizationManager.GetString("Dev_OverrideIP") ?? "Override IP:", AutoSize = true, Anchor = AnchorStyles.Left, Margin = new Padding(0, 4, 10, 0), Font = ThemeManager.NormalFont, ForeColor = ThemeManager.Text };
             portPanel.Controls.Add(lblPort);
@@ -275,7 +275,7 @@ namespace MacroDeck.Windows.UI.Views
             {
                 TableLayoutPanel rowPanel = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, ColumnCount = 1, RowCount = 2, BackColor = ThemeManager.SurfaceHighlight, Margin = new Padding(3, 3, 3, 6), Padding = new Padding(8, 8, 8, 8) };
 
-                var mState = _tcp.GetMigrationState(session.DeviceId);
+                var migrationState = _tcp.GetMigrationState(session.DeviceId);
                 string modeText = session.ConnectionMode;
                 // A Wi-Fi session is labelled "Wi-Fi QR" when security reports the device as
                 // bound, and "Wi-Fi IP" otherwise. Other modes show their raw ConnectionMode text.
@@ -284,7 +284,7 @@ namespace MacroDeck.Windows.UI.Views
                 // A migration state takes priority over the mode text. Only when no migration
                 // result applies does the label fall back to the mode, or to "Detecting" while the
                 // mode is still "Unknown".
-                string status = mState switch
+                string status = migrationState switch
                 {
                     MigrationState.Switching => LocalizationManager.GetString("Dev_StatusSwitching") ?? "Switching...",
                     MigrationState.Success => LocalizationManager.GetString("Dev_StatusSuccess") ?? "Success",
@@ -292,18 +292,18 @@ namespace MacroDeck.Windows.UI.Views
                     _ => session.ConnectionMode != "Unknown" ? string.Format(LocalizationManager.GetString("Dev_Mode") ?? "Mode: {0}", modeText) : (LocalizationManager.GetString("Dev_Detecting") ?? "Detecting...")
                 };
 
-                string nick = LocalizationManager.GetString("Dev_Detecting") ?? "Detecting device...";
+                string displayName = LocalizationManager.GetString("Dev_Detecting") ?? "Detecting device...";
                 // The display name falls back from DeviceName to DeviceId. It keeps the
                 // "Detecting" text only while the id itself is "Unknown".
                 if (session.DeviceId != "Unknown")
                 {
                     if (!string.IsNullOrWhiteSpace(session.DeviceName) && session.DeviceName != "Unknown")
                     {
-                        nick = session.DeviceName;
+                        displayName = session.DeviceName;
                     }
                     else
                     {
-                        nick = session.DeviceId;
+                        displayName = session.DeviceId;
                     }
                 }
 
@@ -313,7 +313,7 @@ namespace MacroDeck.Windows.UI.Views
                 topRow.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 
                 FlowLayoutPanel lblPanel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = true, FlowDirection = FlowDirection.LeftToRight, Margin = new Padding(0) };
-                lblPanel.Controls.Add(new Label { Text = nick, AutoSize = true, Font = new Font("Segoe UI", 11, FontStyle.Bold), ForeColor = ThemeManager.Text, Margin = new Padding(0, 5, 5, 5) });
+                lblPanel.Controls.Add(new Label { Text = displayName, AutoSize = true, Font = new Font("Segoe UI", 11, FontStyle.Bold), ForeColor = ThemeManager.Text, Margin = new Padding(0, 5, 5, 5) });
                 lblPanel.Controls.Add(new Label { Text = status, AutoSize = true, Font = new Font("Segoe UI", 10, FontStyle.Italic), ForeColor = ThemeManager.Text, Margin = new Padding(0, 6, 0, 5) });
                 topRow.Controls.Add(lblPanel, 0, 0);
 
@@ -343,8 +343,8 @@ namespace MacroDeck.Windows.UI.Views
                 bottomRow.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50f)); // Migrate
                 bottomRow.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 
-                FlowLayoutPanel lblP = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false, FlowDirection = FlowDirection.LeftToRight, Anchor = AnchorStyles.Left, Margin = new Padding(0) };
-                Label lblUser = new Label { Text = LocalizationManager.GetString("Dev_ProfileLabel"), AutoSize = true, ForeColor = ThemeManager.Text, Font = new Font("Segoe UI", 9), Margin = new Padding(0, 4, 5, 0) };
+                FlowLayoutPanel profilePanel = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false, FlowDirection = FlowDirection.LeftToRight, Anchor = AnchorStyles.Left, Margin = new Padding(0) };
+                Label lblProfile = new Label { Text = LocalizationManager.GetString("Dev_ProfileLabel"), AutoSize = true, ForeColor = ThemeManager.Text, Font = new Font("Segoe UI", 9), Margin = new Padding(0, 4, 5, 0) };
                 ComboBox cmbProfiles = new ComboBox { Width = 160, DropDownStyle = ComboBoxStyle.DropDownList, ForeColor = ThemeManager.Text, DisplayMember = "Text", ValueMember = "Value", Margin = new Padding(0) };
                 cmbProfiles.SetThemeRole(ThemeRole.SurfaceHighlight);
 
@@ -367,9 +367,9 @@ namespace MacroDeck.Windows.UI.Views
                 }
                 cmbProfiles.SelectedIndex = selectedIndex;
 
-                lblP.Controls.Add(lblUser);
-                lblP.Controls.Add(cmbProfiles);
-                bottomRow.Controls.Add(lblP, 0, 0);
+                profilePanel.Controls.Add(lblProfile);
+                profilePanel.Controls.Add(cmbProfiles);
+                bottomRow.Controls.Add(profilePanel, 0, 0);
 
                 var btnPush = UIFactory.CreatePrimaryButton(LocalizationManager.GetString("Dash_Deploy"), null, null, SystemAction.Publish);
                 btnPush.AutoSize = true;
@@ -377,12 +377,12 @@ namespace MacroDeck.Windows.UI.Views
                 btnPush.Anchor = AnchorStyles.None;
                 btnPush.Margin = new Padding(0);
                 btnPush.Click += async (s, e) => {
-                    var sel2 = cmbProfiles.SelectedItem;
+                    var selectedItem = cmbProfiles.SelectedItem;
                     // The latest config is reloaded just before saving, so that changes made since
                     // this row was built are not overwritten. A missing DeviceProfiles dictionary
                     // is created first. The chosen mapping is saved before the deploy starts, so
                     // the deploy sees it.
-                    if (sel2 != null) { var p = sel2.GetType().GetProperty("Value"); if (p != null) { string id = (string?)p.GetValue(sel2) ?? ""; var latestConfig = _repo.LoadConfig(); if (latestConfig.DeviceProfiles == null) latestConfig.DeviceProfiles = new Dictionary<string, string>(); if (string.IsNullOrEmpty(id)) { latestConfig.DeviceProfiles.Remove(session.DeviceId); Log(string.Format(LocalizationManager.GetString("Dev_LogRemoved"), session.DeviceName)); } else { latestConfig.DeviceProfiles[session.DeviceId] = id; Log(string.Format(LocalizationManager.GetString("Dev_LogAssigned"), session.DeviceName)); } _repo.SaveConfig(latestConfig); } }
+                    if (selectedItem != null) { var p = selectedItem.GetType().GetProperty("Value"); if (p != null) { string id = (string?)p.GetValue(selectedItem) ?? ""; var latestConfig = _repo.LoadConfig(); if (latestConfig.DeviceProfiles == null) latestConfig.DeviceProfiles = new Dictionary<string, string>(); if (string.IsNullOrEmpty(id)) { latestConfig.DeviceProfiles.Remove(session.DeviceId); Log(string.Format(LocalizationManager.GetString("Dev_LogRemoved"), session.DeviceName)); } else { latestConfig.DeviceProfiles[session.DeviceId] = id; Log(string.Format(LocalizationManager.GetString("Dev_LogAssigned"), session.DeviceName)); } _repo.SaveConfig(latestConfig); } }
                     Log(string.Format(LocalizationManager.GetString("Dev_LogDeploying"), session.DeviceName));
                     var (success, result) = await _deployer.DeployToDeviceAsync(session.DeviceId);
                     if (success) Log(string.Format(LocalizationManager.GetString("Dev_DeploySuccessNamed"), session.DeviceName));
@@ -398,7 +398,7 @@ namespace MacroDeck.Windows.UI.Views
                     // While a migration is switching, no migrate button is added, which prevents a
                     // second migration from starting. Modes other than USB or WIFI never get a
                     // migrate button.
-                    if (mState != MigrationState.Switching)
+                    if (migrationState != MigrationState.Switching)
                     {
                         Button? btnMigrate = null;
                         if (session.ConnectionMode == "USB")

@@ -182,7 +182,7 @@ namespace MacroDeck.Windows.UI.Views
             row.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
             row.RowStyles.Add(new RowStyle(SizeType.Percent, 100f));
 
-            // 1. Name and Stats Container
+            // Name and stats container
             var leftTable = new TableLayoutPanel
             {
                 Dock = DockStyle.Fill,
@@ -205,11 +205,11 @@ namespace MacroDeck.Windows.UI.Views
             };
             leftTable.Controls.Add(lblName, 0, 0);
 
-            int pCount = profile.Pages.Count;
-            int bCount = profile.Pages.Sum(p => p.Buttons.Count);
+            int pageCount = profile.Pages.Count;
+            int buttonCount = profile.Pages.Sum(p => p.Buttons.Count);
             var lblStats = new Label 
             { 
-                Text = $"{pCount} Pages • {bCount} Buttons", 
+                Text = $"{pageCount} Pages • {buttonCount} Buttons", 
                 Font = ThemeManager.SmallFont, 
                 ForeColor = ThemeManager.TextMuted, 
                 AutoSize = false,
