@@ -306,12 +306,10 @@ namespace MacroDeck.Windows.UI.Forms
 
             if (status == ConnectionStatus.Connected)
             {
-                var activeSessions = _tcp.GetActiveSessions();
-                int n = activeSessions.Count();
                 // For Connected the incoming message is always replaced by a device count, so the
                 // dedupe check below compares counts, e.g. two sessions gives "Connected to 2
                 // device(s)" each time until a session ends.
-                message = string.Format(LocalizationManager.GetString("Status_Connected") ?? "Connected to {0} device(s)", n);
+                message = string.Format(LocalizationManager.GetString("Status_Connected") ?? "Connected to {0} device(s)", _tcp.GetActiveSessions().Count);
             }
 
             // Identical status and message pairs are dropped so repeated client updates do not

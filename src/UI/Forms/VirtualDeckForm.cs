@@ -272,8 +272,7 @@ namespace MacroDeck.Windows.UI.Forms
             // Native Page navigation
             if (btnModel.Action.CommandType == "PAGE_NAV")
             {
-                string targetId;
-                if (btnModel.Action.Payload != null && btnModel.Action.Payload.TryGetValue("targetPageId", out targetId))
+                if (btnModel.Action.Payload != null && btnModel.Action.Payload.TryGetValue("targetPageId", out var targetId))
                 {
                     var target = _profile.Pages.FirstOrDefault(p => p.Id == targetId);
                     if (target != null)

@@ -215,8 +215,7 @@ namespace MacroDeck.Windows.UI.Views
             var allProfiles = _repo.LoadAllProfiles();
             var sessions = _tcp.GetActiveSessions().ToList();
             
-            var historicalLogs = _logger.GetLogs().ToList();
-            foreach (var log in historicalLogs)
+            foreach (var log in _logger.GetLogs())
             {
                 AddLogToGrid(log, allProfiles, sessions);
             }
@@ -352,8 +351,7 @@ namespace MacroDeck.Windows.UI.Views
             // Aggressive cleanup
             while (_tlpDevices.Controls.Count > 0)
             {
-                var ctrl = _tlpDevices.Controls[0];
-                ctrl.Dispose();
+                _tlpDevices.Controls[0].Dispose();
             }
             // Row styles and the row count are reset so the row indexes given to the new cards
             // start again from 0.

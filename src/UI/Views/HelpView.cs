@@ -162,8 +162,7 @@ namespace MacroDeck.Windows.UI.Views
                 // The address and port are read again on each click, so the QR reflects the
                 // current network and saved port rather than the values when the view was built.
                 string ip = _tcp.GetLocalIPAddress(true);
-                var cfg = _repo.LoadConfig();
-                int port = cfg.ServerPort;
+                int port = _repo.LoadConfig().ServerPort;
                 var token = _tcp.Security.GeneratePairingToken(ip, port);
                 // The dialog is modal and disposed as soon as it closes.
                 using (var dlg = new Forms.PairingForm(token, _tcp.Security, ip, port)) dlg.ShowDialog();
