@@ -14,7 +14,7 @@ namespace App.Tests;
 public class UiProfilesTests
 {
     private static Control Row(ProfilesView view, string name) =>
-        TestEnv.Field<TableLayoutPanel>(view, "_flpProfiles").Controls.Cast<Control>().Single(r => Ui.FindAll<Label>(r, l => l.Text == name).Any());
+        TestEnv.Field<TableLayoutPanel>(view, "_tlpProfiles").Controls.Cast<Control>().Single(r => Ui.FindAll<Label>(r, l => l.Text == name).Any());
 
     private static ContextMenuStrip More(ProfilesView view, string name)
     {

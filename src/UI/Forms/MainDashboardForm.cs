@@ -431,8 +431,8 @@ namespace MacroDeck.Windows.UI.Forms
                 _presetBrowserView.TemplateApplied += (_, args) =>
                 {
                     // Switch to Layout Editor for the applied template
-                    AppLogger.Log("MainDashboardForm", $"Template applied. Switching to profile {args.Item1}", "INFO");
-                    ShowLayoutEditor(args.Item1);
+                    AppLogger.Log("MainDashboardForm", $"Template applied. Switching to profile {args.ProfileId}", "INFO");
+                    ShowLayoutEditor(args.ProfileId);
                 };
                 ThemeManager.ApplyTheme(_presetBrowserView);
             }

@@ -17,7 +17,7 @@ namespace MacroDeck.Windows.UI.Views
         private readonly ProfileRepository _repo;
         private readonly LayoutDeployer _deployer;
         private readonly TcpServerManager _tcp;
-        private TableLayoutPanel _flpProfiles;
+        private TableLayoutPanel _tlpProfiles;
         
         public event EventHandler<string>? RequestLayoutEditorForProfile;
 
@@ -89,18 +89,18 @@ namespace MacroDeck.Windows.UI.Views
             btnImport.Click += BtnImport_Click;
             header.Controls.Add(btnImport);
 
-            _flpProfiles = new TableLayoutPanel
+            _tlpProfiles = new TableLayoutPanel
             {
                 Dock = DockStyle.Fill,
                 AutoScroll = true,
                 ColumnCount = 1,
                 Padding = new Padding(20)
             }.SetThemeRole(ThemeRole.Background);
-            _flpProfiles.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
-            this.Controls.Add(_flpProfiles);
+            _tlpProfiles.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
+            this.Controls.Add(_tlpProfiles);
             // The list is added after the header, so BringToFront makes it dock last and fill only
             // the space left below the header.
-            _flpProfiles.BringToFront();
+            _tlpProfiles.BringToFront();
         }
 
         public void LoadProfiles()
@@ -115,7 +115,7 @@ namespace MacroDeck.Windows.UI.Views
             // The early return skips a rebuild only when the rows already exist and the profiles
             // (ids, names, page and button counts), the connected devices and the assignments are
             // unchanged, so the counts, target combos and assignment labels stay current.
-            if (currentState == _lastProfileState && _flpProfiles.Controls.Count > 0)
+            if (currentState == _lastProfileState && _tlpProfiles.Controls.Count > 0)
             {
                 AppLogger.IncrementEventCount("ProfilesView.LoadProfiles (Skipped - Unchanged)");
                 return;
@@ -128,8 +128,8 @@ namespace MacroDeck.Windows.UI.Views
             // leaves it marked as current.
             _lastProfileState = currentState;
 
-            while (_flpProfiles.Controls.Count > 0) _flpProfiles.Controls[0].Dispose();
-            _flpProfiles.Controls.Clear();
+            while (_tlpProfiles.Controls.Count > 0) _tlpProfiles.Controls[0].Dispose();
+            _tlpProfiles.Controls.Clear();
             var config = _repo.LoadConfig();
 
             // An empty repository gets a single placeholder label; that label also makes the
@@ -145,7 +145,7 @@ namespace MacroDeck.Windows.UI.Views
                     AutoSize = true, 
                     Margin = new Padding(0, 20, 0, 0) 
                 };
-                _flpProfiles.Controls.Add(lbl);
+                _tlpProfiles.Controls.Add(lbl);
                 return;
             }
 
@@ -154,7 +154,7 @@ namespace MacroDeck.Windows.UI.Views
                 // Only one profile is marked active per rebuild, the one matching the config's
                 // ActiveProfileId.
                 bool isActive = profile.Id == config.ActiveProfileId;
-                _flpProfiles.Controls.Add(CreateProfileRow(profile, isActive));
+                _tlpProfiles.Controls.Add(CreateProfileRow(profile, isActive));
             }
             
             AppLogger.LogSnapshot("ProfilesView", "Rebuilding Profiles UI (After)");
@@ -295,7 +295,7 @@ namespace MacroDeck.Windows.UI.Views
                     var config = _repo.LoadConfig();
                     config.DeviceProfiles[item.Id] = profile.Id;
                     _repo.SaveConfig(config);
-                    foreach (var label in _flpProfiles.Controls.OfType<TableLayoutPanel>().Select(r => r.GetControlFromPosition(1, 0)).OfType<Label>())
+                    foreach (var label in _tlpProfiles.Controls.OfType<TableLayoutPanel>().Select(r => r.GetControlFromPosition(1, 0)).OfType<Label>())
                         UpdateAssignmentLabel(label, (Profile)label.Tag);
                 }
             };
