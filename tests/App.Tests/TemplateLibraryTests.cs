@@ -17,7 +17,7 @@ namespace App.Tests;
 public class TemplateLibraryTests
 {
     private static LibraryItemControl[] Items(PresetBrowserView view) =>
-        Ui.Run(() => TestEnv.Field<TableLayoutPanel>(view, "_flpList").Controls.OfType<LibraryItemControl>().ToArray());
+        Ui.Run(() => TestEnv.Field<TableLayoutPanel>(view, "_tlpList").Controls.OfType<LibraryItemControl>().ToArray());
 
     private static void Apply(PresetBrowserView view, string name)
     {

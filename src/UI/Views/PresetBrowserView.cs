@@ -24,9 +24,9 @@ public class PresetBrowserView : UserControl
     /// </summary>
     private readonly ProfileRepository _repo;
 
-    private TableLayoutPanel _flpSidebar = null!;
+    private TableLayoutPanel _tlpSidebar = null!;
     private FlowLayoutPanel _flpCategories = null!;
-    private TableLayoutPanel _flpList = null!;
+    private TableLayoutPanel _tlpList = null!;
     private LibraryDetailsPanel _detailsPanel = null!;
     private TextBox _txtSearch = null!;
 
@@ -112,16 +112,16 @@ public class PresetBrowserView : UserControl
         mainLayout.Controls.Add(contentLayout, 0, 1);
 
         // 1. Sidebar
-        _flpSidebar = new TableLayoutPanel 
+        _tlpSidebar = new TableLayoutPanel 
         { 
             Dock = DockStyle.Fill, 
             ColumnCount = 1,
             RowCount = 2,
             Padding = new Padding(15, 20, 15, 20)
         };
-        _flpSidebar.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
-        _flpSidebar.RowStyles.Add(new RowStyle(SizeType.AutoSize));
-        _flpSidebar.RowStyles.Add(new RowStyle(SizeType.Percent, 100f));
+        _tlpSidebar.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
+        _tlpSidebar.RowStyles.Add(new RowStyle(SizeType.AutoSize));
+        _tlpSidebar.RowStyles.Add(new RowStyle(SizeType.Percent, 100f));
 
         _txtSearch = new TextBox 
         { 
@@ -133,7 +133,7 @@ public class PresetBrowserView : UserControl
             Margin = new Padding(0, 0, 0, 20)
         }.SetThemeRole(ThemeRole.SurfaceHighlight);
         _txtSearch.TextChanged += (s, e) => PopulateList();
-        _flpSidebar.Controls.Add(_txtSearch, 0, 0);
+        _tlpSidebar.Controls.Add(_txtSearch, 0, 0);
 
         _flpCategories = new FlowLayoutPanel 
         { 
@@ -143,13 +143,13 @@ public class PresetBrowserView : UserControl
             WrapContents = false,
             Margin = new Padding(0)
         };
-        _flpSidebar.Controls.Add(_flpCategories, 0, 1);
-        contentLayout.Controls.Add(_flpSidebar, 0, 0);
+        _tlpSidebar.Controls.Add(_flpCategories, 0, 1);
+        contentLayout.Controls.Add(_tlpSidebar, 0, 0);
 
         // 2. List Area
-        _flpList = new TableLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, ColumnCount = 1, Padding = new Padding(10, 20, 20, 20) }.SetThemeRole(ThemeRole.Background);
-        _flpList.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
-        contentLayout.Controls.Add(_flpList, 1, 0);
+        _tlpList = new TableLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, ColumnCount = 1, Padding = new Padding(10, 20, 20, 20) }.SetThemeRole(ThemeRole.Background);
+        _tlpList.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
+        contentLayout.Controls.Add(_tlpList, 1, 0);
 
         // 3. Details
         _detailsPanel = new LibraryDetailsPanel();
@@ -242,8 +242,8 @@ public class PresetBrowserView : UserControl
 
     private void PopulateList()
     {
-        var oldControls = _flpList.Controls.Cast<Control>().ToList();
-        _flpList.Controls.Clear();
+        var oldControls = _tlpList.Controls.Cast<Control>().ToList();
+        _tlpList.Controls.Clear();
         oldControls.ForEach(c => c.Dispose());
         // Rebuilding the list drops the old controls, so the selection and details panel are
         // cleared to match.
@@ -283,7 +283,7 @@ public class PresetBrowserView : UserControl
                     Margin = new Padding(10, 15, 0, 5)
                 };
                 lblDivider.Disposed += (s, e) => lblDivider.Font.Dispose();
-                _flpList.Controls.Add(lblDivider);
+                _tlpList.Controls.Add(lblDivider);
             }
 
             var control = new LibraryItemControl(item);
@@ -294,13 +294,13 @@ public class PresetBrowserView : UserControl
             // clicking the item's text would not select it.
             foreach (Control child in control.Controls) { child.Click += (s, e) => SelectItem(control); }
             
-            _flpList.Controls.Add(control);
+            _tlpList.Controls.Add(control);
         }
     }
 
     private void SelectItem(LibraryItemControl selectedControl)
     {
-        foreach (Control c in _flpList.Controls)
+        foreach (Control c in _tlpList.Controls)
         {
             if (c is LibraryItemControl lic)
             {
