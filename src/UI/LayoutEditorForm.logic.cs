@@ -269,17 +269,17 @@ namespace MacroDeck.Windows.UI
         /// </summary>
         private string ResolveAppPath(string path)
         {
-            // 1. Chemin absolu ou fichier exact
+            // The path as given
             if (File.Exists(path)) return path;
             
-            // 2. Fichier avec .exe
+            // The path with .exe added
             if (!path.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
             {
                 if (File.Exists(path + ".exe")) return path + ".exe";
             }
             else if (File.Exists(path)) return path;
 
-            // 3. Recherche dans le PATH (ex: spotify.exe, steam.exe)
+            // The folders of PATH (for example spotify.exe, steam.exe)
             string? envPath = Environment.GetEnvironmentVariable("PATH");
             if (envPath != null)
             {

@@ -312,10 +312,10 @@ namespace MacroDeck.Windows.UI.Forms
 
         private Control CreateMacroButton(Models.Button btn)
         {
-            var pSize = 100;
+            var tileWidth = 100;
             Panel container = new Panel
             {
-                Width = pSize,
+                Width = tileWidth,
                 Height = 120,
                 Margin = new Padding(10),
                 Cursor = Cursors.Hand
@@ -324,7 +324,7 @@ namespace MacroDeck.Windows.UI.Forms
             var b = new UI.Controls.RoundedButton
             {
                 Text = btn.Label,
-                Width = pSize,
+                Width = tileWidth,
                 Height = 100,
                 Dock = DockStyle.Top,
                 FlatStyle = FlatStyle.Flat,

@@ -1982,7 +1982,7 @@ namespace MacroDeck.Windows.UI.Views
                 // button.
                 foreach (Control c in _grid.Controls)
                 {
-                    if (c.Tag == _selectedButton)
+                    if (c.Tag == _selectedButton && c is Button gridButton)
                     {
                         // Label and icon follow the page's settings, as CreateGridButton draws them.
                         c.Text = _activePage.ShowLabels ? _selectedButton.Label : string.Empty;
@@ -1991,14 +1991,14 @@ namespace MacroDeck.Windows.UI.Views
                         var img = _activePage.ShowIcons ? MacroDeck.Windows.Services.IconService.GetIconForButton(_selectedButton, _activePage) : null;
                         if (img != null)
                         {
-                            ((Button)c).Image = img;
-                            ((Button)c).TextImageRelation = TextImageRelation.ImageAboveText;
-                            ((Button)c).TextAlign = ContentAlignment.MiddleCenter;
+                            gridButton.Image = img;
+                            gridButton.TextImageRelation = TextImageRelation.ImageAboveText;
+                            gridButton.TextAlign = ContentAlignment.MiddleCenter;
                         }
                         else
                         {
-                            ((Button)c).Image = null;
-                            ((Button)c).TextAlign = ContentAlignment.MiddleCenter;
+                            gridButton.Image = null;
+                            gridButton.TextAlign = ContentAlignment.MiddleCenter;
                         }
                         break;
                     }
@@ -2394,12 +2394,12 @@ namespace MacroDeck.Windows.UI.Views
         /// </summary>
         private string ResolveAppPath(string path)
         {
-            // 1. Check if path already exists as-is (absolute or relative to cwd)
+            // The path as given, absolute or relative to the working folder
             if (System.IO.File.Exists(path)) return path;
-            // 1b. If it does not end with .exe and was not found, try with .exe
+            // The path with .exe added, when it lacks it
             if (!path.EndsWith(".exe", StringComparison.OrdinalIgnoreCase) && System.IO.File.Exists(path + ".exe")) return path + ".exe";
 
-            // 2. Search the system PATH environment variable
+            // The folders of the PATH environment variable
             string? pathEnv = Environment.GetEnvironmentVariable("PATH");
             if (pathEnv != null)
             {
