@@ -270,8 +270,9 @@ namespace MacroDeck.Windows.UI.Forms
         /// </summary>
         private void TreeView_AfterSelect(object? sender, TreeViewEventArgs e)
         {
-            while (_flpButtons.Controls.Count > 0) _flpButtons.Controls[0].Dispose();
+            var oldTiles = _flpButtons.Controls.Cast<Control>().ToList();
             _flpButtons.Controls.Clear();
+            oldTiles.ForEach(c => c.Dispose());
             _lblMetadata.Text = "";
             _btnImportPack.Visible = false;
 
